@@ -24,6 +24,7 @@ public class PlayerSpawner : MonoBehaviour
     [SerializeField] private int player2HitboxLayer;
     [SerializeField] private int player2HurtboxLayer;
     private int playersJoined = 0;
+    private Transform player1;
 
     /// <summary>
     /// Places a newly created player, assigns its layers and adds it to the camera targets.
@@ -44,6 +45,7 @@ public class PlayerSpawner : MonoBehaviour
         if (playersJoined == 1)
         {
             playerInput.transform.position = player1SpawnPoint.position;
+            player1 = playerInput.transform;
         }
         else if (playersJoined == 2)
         {
@@ -52,6 +54,7 @@ public class PlayerSpawner : MonoBehaviour
             playerInput.transform.localPosition = player2SpawnPoint.position;
             // Player 2 is turned 180 degrees about Y to face player 1.
             playerInput.transform.localEulerAngles = new Vector3(0f, 180f, 0f);
+            FightingCameraController.Instance?.SetPlayerTransforms(player1, playerInput.transform);
         }
 
         SetLayerOfCollidersRecursively(playerInput.gameObject, playersJoined);

@@ -397,9 +397,8 @@ public class PlayerStateMachine : MonoBehaviour, IDamageable
             // A parry adds 8 extra frozen ticks on top of the hitbox hitlag.
             hitlagTicksRemaining += 8;
         }
-        // ApplyHitstop overwrites hitlagTicksRemaining with the bare hitlag, so the parry bonus
-        // added just above is discarded.
-        ApplyHitstop(activeHitbox.HitlagFrames);
+        // ApplyHitstop sets hitlagTicksRemaining, so it is given the total, parry bonus included.
+        ApplyHitstop(hitlagTicksRemaining);
         if (isInParryWindow && hasShield && activeHitbox.Type != HitboxType.ShieldThrow)
         {
             controller.IncreaseShield();
@@ -448,6 +447,7 @@ public class PlayerStateMachine : MonoBehaviour, IDamageable
                 controller.PlayShieldBreakSoundWeak();
             }
             vfxToSpawn = VFXType.BlockHeld;
+            CinemachineDamageZoomController.Instance?.TriggerBlockZoom(-1, transform);
             ChangeState(PlayerState.ShieldStun);
         }
         else
@@ -480,6 +480,8 @@ public class PlayerStateMachine : MonoBehaviour, IDamageable
                 vfxToSpawn = VFXType.NormalHit;
             }
 
+            CinemachineDamageZoomController.Instance?.TriggerDamageZoom(-1, transform);
+            ScreenShakeManager.Instance.GenerateImpulse();
             ChangeState(PlayerState.Hitstun);
         }
 
@@ -897,6 +899,7 @@ public class PlayerStateMachine : MonoBehaviour, IDamageable
     //melts away the EASYYYY attributes of attacknumber one
     private void ExecuteAttack()
     {
+        CinemachineDamageZoomController.Instance?.TriggerAttackShake();
         if (AttackFullyCharged == true)
         {
             controller.PlaySword2Sound();

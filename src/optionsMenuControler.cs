@@ -111,12 +111,12 @@ public class optionsMenuControler : MonoBehaviour
         closeTab();
     }
     /// <summary>
-    /// closeOptions ends by calling closeTab, which turns Controls_menu off again just after it was
-    /// turned on.
+    /// closeOptions ends by calling closeTab, which turns Controls_menu off, so the options page is
+    /// closed first and the controls page opened after it.
     /// </summary>
     public void openControls(){
-        Controls_menu.SetActive(true);
         closeOptions();
+        Controls_menu.SetActive(true);
     }
     public void closeTab(){
         Controls_menu.SetActive(false);

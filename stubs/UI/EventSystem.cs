@@ -1,0 +1,74 @@
+// Stands in for Unity: UIBehaviour, EventSystem (current + selection) and BaseInputModule.
+using System.Collections.Generic;
+
+namespace UnityEngine.EventSystems
+{
+    public abstract class UIBehaviour : MonoBehaviour
+    {
+    }
+
+    public abstract class BaseInputModule : UIBehaviour
+    {
+    }
+
+    public class EventSystem : UIBehaviour
+    {
+        // Like Unity, current is the first enabled EventSystem still enabled.
+        private static readonly List<EventSystem> s_EventSystems = new List<EventSystem>();
+
+        private GameObject m_CurrentSelected;
+        private bool m_SelectionGuard;
+
+        static EventSystem()
+        {
+            Engine.ResetDone += () => s_EventSystems.Clear();
+        }
+
+        public static EventSystem current
+        {
+            get => s_EventSystems.Count > 0 ? s_EventSystems[0] : null;
+            set
+            {
+                int index = s_EventSystems.IndexOf(value);
+                if (index > 0)
+                {
+                    s_EventSystems.RemoveAt(index);
+                    s_EventSystems.Insert(0, value);
+                }
+                else if (index < 0)
+                {
+                    Debug.LogError("Failed setting EventSystem.current to unknown EventSystem " + value);
+                }
+            }
+        }
+
+        public GameObject currentSelectedGameObject => m_CurrentSelected;
+        public bool alreadySelecting => m_SelectionGuard;
+
+        private void OnEnable()
+        {
+            s_EventSystems.Add(this);
+        }
+
+        private void OnDisable()
+        {
+            s_EventSystems.Remove(this);
+        }
+
+        public void SetSelectedGameObject(GameObject selected)
+        {
+            if (m_SelectionGuard)
+            {
+                Debug.LogError("Attempting to select " + selected + "while already selecting an object.");
+                return;
+            }
+            if (selected == m_CurrentSelected)
+            {
+                return;
+            }
+            m_SelectionGuard = true;
+            m_CurrentSelected = selected;
+            m_SelectionGuard = false;
+        }
+    }
+}

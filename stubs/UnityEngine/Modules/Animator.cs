@@ -1,0 +1,120 @@
+// Stands in for Unity: Animator and its controller/clip data; parameters are stored, no clips run.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Animator : Behaviour
+    {
+        private readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
+        private readonly Dictionary<string, int> ints = new Dictionary<string, int>();
+        private readonly Dictionary<string, float> floats = new Dictionary<string, float>();
+        private string playedState;
+        private float playedTime;
+
+        public float speed { get; set; } = 1f;
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+
+        // Stub-only: the state last passed to Play, or null.
+        public string CurrentStateName => playedState;
+
+        // Without a Play, the controller's first clip stands for the default state.
+        private string StateName
+        {
+            get
+            {
+                if (playedState != null)
+                    return playedState;
+                var clips = runtimeAnimatorController != null ? runtimeAnimatorController.animationClips : null;
+                return clips != null && clips.Length > 0 && clips[0] != null ? clips[0].name : null;
+            }
+        }
+
+        public void SetBool(string name, bool value) { bools[name] = value; }
+        public bool GetBool(string name) => bools.TryGetValue(name, out var v) && v;
+        public void SetInteger(string name, int value) { ints[name] = value; }
+        public int GetInteger(string name) => ints.TryGetValue(name, out var v) ? v : 0;
+        public void SetFloat(string name, float value) { floats[name] = value; }
+        public float GetFloat(string name) => floats.TryGetValue(name, out var v) ? v : 0f;
+        public void SetTrigger(string name) { bools[name] = true; }
+        public void ResetTrigger(string name) { bools[name] = false; }
+
+        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
+        {
+            if (!float.IsNegativeInfinity(normalizedTime))
+                playedTime = normalizedTime;
+            else if (stateName != playedState)
+                playedTime = 0f;
+            playedState = stateName;
+        }
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            AnimationClip clip = FindClip(StateName);
+            return new AnimatorStateInfo(StateName, playedTime, clip != null ? clip.length : 0f);
+        }
+
+        public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
+        {
+            AnimationClip clip = FindClip(StateName);
+            return clip != null ? new[] { new AnimatorClipInfo(clip, 1f) } : new AnimatorClipInfo[0];
+        }
+
+        private AnimationClip FindClip(string stateName)
+        {
+            if (stateName == null || runtimeAnimatorController == null || runtimeAnimatorController.animationClips == null)
+                return null;
+            foreach (var clip in runtimeAnimatorController.animationClips)
+            {
+                if (clip != null && clip.name == stateName)
+                    return clip;
+            }
+            return null;
+        }
+    }
+
+    public struct AnimatorStateInfo
+    {
+        private readonly string stateName;
+
+        internal AnimatorStateInfo(string stateName, float normalizedTime, float length)
+        {
+            this.stateName = stateName;
+            this.normalizedTime = normalizedTime;
+            this.length = length;
+        }
+
+        public float normalizedTime { get; }
+        public float length { get; }
+
+        public bool IsName(string name) => stateName != null && stateName == name;
+    }
+
+    public struct AnimatorClipInfo
+    {
+        internal AnimatorClipInfo(AnimationClip clip, float weight)
+        {
+            this.clip = clip;
+            this.weight = weight;
+        }
+
+        public AnimationClip clip { get; }
+        public float weight { get; }
+    }
+
+    public class RuntimeAnimatorController : Object
+    {
+        // Stub-only constructor: Unity builds controllers in the editor.
+        public RuntimeAnimatorController(params AnimationClip[] clips)
+        {
+            animationClips = clips ?? new AnimationClip[0];
+        }
+
+        public AnimationClip[] animationClips { get; }
+    }
+
+    public class AnimationClip : Object
+    {
+        // Settable here (stub-only); Unity derives it from the clip's curves.
+        public float length { get; set; }
+    }
+}
