@@ -1,4 +1,4 @@
-// Stands in for Unity: Component, Behaviour and MonoBehaviour (coroutines, Invoke, print).
+// Stands in for Unity: Component, Behaviour and MonoBehaviour (coroutines, print), ScriptableObject.
 using System;
 using System.Collections;
 

@@ -1,4 +1,6 @@
-// Stands in for Unity: Animator and its controller/clip data; parameters are stored, no clips run.
+// Stands in for Unity: Animator and its controller/clip data; parameters are stored and no
+// transitions run: a state whose clip has played through leaves for the default state, telling its
+// StateMachineBehaviours.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -40,11 +42,54 @@ namespace UnityEngine
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
+            string previous = StateName;
             if (!float.IsNegativeInfinity(normalizedTime))
                 playedTime = normalizedTime;
             else if (stateName != playedState)
                 playedTime = 0f;
             playedState = stateName;
+            if (previous != stateName)
+            {
+                Notify(previous, false);
+                Notify(stateName, true);
+            }
+        }
+
+        private void OnEnable()
+        {
+            playedState = null;
+            playedTime = 0f;
+            Notify(StateName, true);
+        }
+
+        private void Update()
+        {
+            AnimationClip clip = FindClip(StateName);
+            if (clip == null || clip.length <= 0f)
+                return;
+            playedTime += Time.deltaTime * speed / clip.length;
+            if (playedTime < 1f)
+                return;
+            string finished = StateName;
+            playedState = null;
+            playedTime = 0f;
+            Notify(finished, false);
+            if (isActiveAndEnabled)
+                Notify(StateName, true);
+        }
+
+        private void Notify(string stateName, bool enter)
+        {
+            if (stateName == null || runtimeAnimatorController == null || !runtimeAnimatorController.behaviours.TryGetValue(stateName, out var list))
+                return;
+            var info = GetCurrentAnimatorStateInfo(0);
+            foreach (var behaviour in list)
+            {
+                if (enter)
+                    behaviour.OnStateEnter(this, info, 0);
+                else
+                    behaviour.OnStateExit(this, info, 0);
+            }
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
@@ -110,6 +155,9 @@ namespace UnityEngine
         }
 
         public AnimationClip[] animationClips { get; }
+
+        // Stub-only: the StateMachineBehaviours on each state, as the controller asset holds them.
+        public readonly Dictionary<string, List<StateMachineBehaviour>> behaviours = new Dictionary<string, List<StateMachineBehaviour>>();
     }
 
     public class AnimationClip : Object
