@@ -10,6 +10,6 @@ public class CameraTargetGroupManager : MonoBehaviour
     public void AddTarget(Transform target)
     {
         // Weight is fixed at 2 for every target; radius comes from the inspector, from 0 to 5.
-        targetGroup.AddMember(target, targetRadius, 2f);
+        targetGroup.AddMember(target, 2f, targetRadius);
     }
 }

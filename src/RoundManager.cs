@@ -256,6 +256,7 @@ public class RoundManager : MonoBehaviour
             if (isFirstRound && !fightAnouncmentPlayed)
             {
                 fightAnouncmentPlayed = true;
+                fightAnouncer.playLine();
             }
             // Input is re-enabled as soon as the banner appears.
             SetPlayersInput(false);
@@ -383,7 +384,7 @@ public class RoundManager : MonoBehaviour
                 stateTicksRemaining = Mathf.Max(1, matchOverDelayTicks);
                 SetMatchIndicator(string.Empty);
             }
-            else
+            else if (stateTicksRemaining == 0)
             {
                 StartCoroutine(WaitForSceenWipeStart());
             }

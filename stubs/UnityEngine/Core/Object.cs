@@ -159,6 +159,8 @@ namespace UnityEngine
                     continue;
                 }
                 var copy = go.AddComponentRaw(component.GetType());
+                if (component is Behaviour behaviour)
+                    ((Behaviour)copy).enabled = behaviour.enabled;
                 map[component] = copy;
             }
             map[source.transform] = go.transform;
