@@ -58,6 +58,9 @@ public static partial class Scenes
         var virtualCamera = Obj("CinemachineCamera");
         virtualCamera.transform.position = new Vector3(0f, 1f, -10f);
         var cinemachineCamera = Add<CinemachineCamera>(virtualCamera, ("Lens", new LensSettings { FieldOfView = 40f, OrthographicSize = 6f, NearClipPlane = 0.1f, FarClipPlane = 5000f }));
+        Add<CinemachineGroupFraming>(virtualCamera);
+        Add<CinemachinePositionComposer>(virtualCamera);
+        Add<CinemachineBasicMultiChannelPerlin>(virtualCamera);
         Add<FightingCameraController>(virtualCamera, ("targetGroup", targetGroup), ("cinemachineCamera", cinemachineCamera), ("outputCamera", camera));
         Add<CinemachineDamageZoomController>(virtualCamera, ("cinemachineCamera", cinemachineCamera), ("targetGroup", targetGroup), ("cinemachineBrain", brain), ("outputCamera", camera));
         Add<ScreenShakeManager>(Obj("ScreenShakeManager"));

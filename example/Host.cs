@@ -87,11 +87,11 @@ public static class Host
     public static void Look(TextWriter output)
     {
         output.WriteLine($"scene: {SceneManager.GetActiveScene().name}");
-        foreach (var text in Object.FindObjectsByType<TMP_Text>(FindObjectsSortMode.None).Where(t => !string.IsNullOrEmpty(t.text)))
+        foreach (var text in Object.FindObjectsByType<TMP_Text>(FindObjectsSortMode.None).Where(t => t.isActiveAndEnabled && !string.IsNullOrEmpty(t.text)))
             output.WriteLine($"text {text.name}: {text.text}");
-        foreach (var slider in Object.FindObjectsByType<Slider>(FindObjectsSortMode.None))
+        foreach (var slider in Object.FindObjectsByType<Slider>(FindObjectsSortMode.None).Where(s => s.isActiveAndEnabled))
             output.WriteLine($"slider {slider.name}: {slider.value:0.##}");
-        foreach (var image in Object.FindObjectsByType<Image>(FindObjectsSortMode.None).Where(i => i.sprite != null))
+        foreach (var image in Object.FindObjectsByType<Image>(FindObjectsSortMode.None).Where(i => i.isActiveAndEnabled && i.sprite != null))
             output.WriteLine($"image {image.name}: {image.sprite.name}");
         for (int player = 1; player <= 2; player++)
         {

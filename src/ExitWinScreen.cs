@@ -73,8 +73,12 @@ public class ExitWinScreen : MonoBehaviour
 
     private void Unsubscribe()
     {
-        confirmAction.performed -= OnConfirm;
-        cancelAction.performed -= OnConfirm;
+        // Every player was subscribed in Start, not only the last one the fields still hold.
+        foreach (var item in PlayerConfigurationManager.Instance.GetComponentsInChildren<PlayerInput>()) {
+            var map = item.actions.FindActionMap("CharSelect");
+            map.FindAction("Confirm").performed -= OnConfirm;
+            map.FindAction("Cancel").performed -= OnConfirm;
+        }
     }
 
     private void Update() {

@@ -104,7 +104,14 @@ namespace UnityEngine
             }
         }
 
-        private static int Order(Component c) => c.GetType().GetCustomAttribute<DefaultExecutionOrder>()?.order ?? 0;
+        private static readonly Dictionary<Type, int> orders = new Dictionary<Type, int>();
+
+        private static int Order(Component c)
+        {
+            if (!orders.TryGetValue(c.GetType(), out int order))
+                orders[c.GetType()] = order = c.GetType().GetCustomAttribute<DefaultExecutionOrder>()?.order ?? 0;
+            return order;
+        }
 
         private static bool Live(Component c) => !c.destroyed && c.enableCalled;
 
@@ -401,6 +408,7 @@ namespace UnityEngine
             buildDepth = 0;
             ActiveSceneName = "";
             Time.Reset();
+            Application.Reset();
             PlayerPrefs.Reset();
             SceneManager.Reset();
             ResetDone?.Invoke();

@@ -107,7 +107,7 @@ namespace UnityEngine
         {
             bool include = findObjectsInactive == FindObjectsInactive.Include;
             IEnumerable<Object> all = typeof(Component).IsAssignableFrom(typeof(T)) || typeof(T).IsInterface
-                ? Engine.Components.Where(c => !c.gameObject.IsAsset && (include || (c.gameObject.activeInHierarchy && (!(c is Behaviour b) || b.enabled))))
+                ? Engine.Components.Where(c => !c.gameObject.IsAsset && (include || c.gameObject.activeInHierarchy))
                 : Engine.GameObjects.Where(g => !g.IsAsset && (include || g.activeInHierarchy));
             return all.OfType<T>().ToArray();
         }

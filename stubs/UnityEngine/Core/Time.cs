@@ -40,6 +40,13 @@ namespace UnityEngine
         public static bool isQuitting { get; private set; }
 
         public static void Quit() => isQuitting = true;
+
+        internal static void Reset()
+        {
+            targetFrameRate = -1;
+            isQuitting = false;
+            QualitySettings.vSyncCount = 1;
+        }
     }
 
     public static class QualitySettings
