@@ -34,7 +34,6 @@ public class PlayerConfigurationManager : MonoBehaviour
 
         inputManager = GetComponent<PlayerInputManager>();
         inputManager.onPlayerJoined += HandlePlayerJoin;
-        inputManager.onPlayerLeft += HandlePlayerLeft;
     }
 
     private void OnDestroy()
@@ -45,7 +44,6 @@ public class PlayerConfigurationManager : MonoBehaviour
         }
 
         inputManager.onPlayerJoined -= HandlePlayerJoin;
-        inputManager.onPlayerLeft -= HandlePlayerLeft;
         Instance = null;
     }
 
@@ -67,11 +65,6 @@ public class PlayerConfigurationManager : MonoBehaviour
         // Parented here so the player survives scene loads with the manager.
         pi.transform.SetParent(transform);
         playerConfigs.Add(new PlayerConfiguration(pi));
-    }
-
-    private void HandlePlayerLeft(PlayerInput pi)
-    {
-        playerConfigs.RemoveAll(c => ReferenceEquals(c.Input, pi));
     }
 
     public void SetCharacterIDs(int p1, int p2)

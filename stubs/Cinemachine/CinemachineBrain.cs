@@ -5,7 +5,7 @@ namespace Unity.Cinemachine
 {
     public struct CinemachineBlendDefinition
     {
-        public enum Styles { Cut, EaseInOut, EaseIn, EaseOut, HardIn, HardOut, Linear, Custom }
+        public enum Styles { Cut, EaseInOut }
 
         public Styles Style;
         public float Time;

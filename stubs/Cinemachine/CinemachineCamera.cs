@@ -6,7 +6,7 @@ namespace Unity.Cinemachine
 {
     public static class CinemachineCore
     {
-        public enum Stage { Body, Aim, Noise, Finalize }
+        public enum Stage { Body, Aim, Noise }
     }
 
     public struct LensSettings

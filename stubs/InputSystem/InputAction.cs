@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine.InputSystem
 {
-    public enum InputActionType { Value, Button, PassThrough }
+    public enum InputActionType { Value, Button }
 
     public enum InputActionPhase { Disabled, Waiting, Started, Performed, Canceled }
 
@@ -13,14 +13,11 @@ namespace UnityEngine.InputSystem
         private bool m_Held;
         private InputActionPhase m_Phase = InputActionPhase.Waiting;
         private int m_PressedFrame = -1;
-        private int m_ReleasedFrame = -1;
-        private int m_PerformedFrame = -1;
 
         public string name { get; }
         public InputActionType type { get; }
         public InputActionMap actionMap { get; internal set; }
 
-        public event Action<CallbackContext> started;
         public event Action<CallbackContext> performed;
         public event Action<CallbackContext> canceled;
 
@@ -31,8 +28,6 @@ namespace UnityEngine.InputSystem
         }
 
         public bool enabled => InputSystem.s_EnabledActions.Contains(this);
-        public InputActionPhase phase => enabled ? m_Phase : InputActionPhase.Disabled;
-        public bool triggered => WasPerformedThisFrame();
 
         public void Enable()
         {
@@ -56,8 +51,6 @@ namespace UnityEngine.InputSystem
 
         public bool IsPressed() => enabled && m_Held && (type == InputActionType.Button || m_Value.magnitude >= 0.5f);
         public bool WasPressedThisFrame() => enabled && m_PressedFrame == Time.frameCount;
-        public bool WasReleasedThisFrame() => enabled && m_ReleasedFrame == Time.frameCount;
-        public bool WasPerformedThisFrame() => enabled && m_PerformedFrame == Time.frameCount;
 
         public override string ToString() => actionMap != null ? $"{actionMap.name}/{name}" : name;
 
@@ -76,8 +69,6 @@ namespace UnityEngine.InputSystem
                 m_Held = true;
                 m_Value = value;
                 m_PressedFrame = Time.frameCount;
-                m_Phase = InputActionPhase.Started;
-                Fire(started, "started");
                 Perform();
             }
             else if (value != m_Value)
@@ -102,7 +93,6 @@ namespace UnityEngine.InputSystem
 
         private void Perform()
         {
-            m_PerformedFrame = Time.frameCount;
             m_Phase = InputActionPhase.Performed;
             Fire(performed, "performed");
         }
@@ -111,7 +101,6 @@ namespace UnityEngine.InputSystem
         {
             m_Held = false;
             m_Value = Vector2.zero;
-            m_ReleasedFrame = Time.frameCount;
             m_Phase = InputActionPhase.Canceled;
             Fire(canceled, "canceled");
             m_Phase = InputActionPhase.Waiting;
@@ -158,7 +147,6 @@ namespace UnityEngine.InputSystem
 
             public InputAction action { get; }
             public InputActionPhase phase { get; }
-            public bool started => phase == InputActionPhase.Started;
             public bool performed => phase == InputActionPhase.Performed;
             public bool canceled => phase == InputActionPhase.Canceled;
 

@@ -1,19 +1,13 @@
 // Stands in for Unity: the Input System's InputActionAsset (a set of action maps) and InputActionReference.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine.InputSystem
 {
-    public class InputActionAsset : ScriptableObject, IEnumerable<InputAction>
+    public class InputActionAsset : ScriptableObject
     {
         internal readonly List<InputActionMap> m_ActionMaps = new List<InputActionMap>();
-
-        public IReadOnlyList<InputActionMap> actionMaps => m_ActionMaps;
-        public bool enabled => m_ActionMaps.Any(m => m.enabled);
-
-        public InputAction this[string actionNameOrId] => FindAction(actionNameOrId, true);
 
         public InputActionMap FindActionMap(string nameOrId, bool throwIfNotFound = false)
         {
@@ -37,21 +31,11 @@ namespace UnityEngine.InputSystem
             return action;
         }
 
-        public void Enable()
-        {
-            foreach (var map in m_ActionMaps)
-                map.Enable();
-        }
-
         public void Disable()
         {
             foreach (var map in m_ActionMaps)
                 map.Disable();
         }
-
-        public IEnumerator<InputAction> GetEnumerator() => m_ActionMaps.SelectMany(m => m.actions).GetEnumerator();
-
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 
         // The fresh, disabled copy that a PlayerInput keeps for itself (Unity instantiates the asset).
         internal InputActionAsset Copy()
@@ -84,9 +68,5 @@ namespace UnityEngine.InputSystem
             reference.Set(action);
             return reference;
         }
-
-        public static implicit operator InputAction(InputActionReference reference) => reference?.action;
-
-        public override string ToString() => name;
     }
 }

@@ -1,12 +1,11 @@
 // Stands in for Unity: the Input System's InputActionMap and the setup extensions that build maps in code.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine.InputSystem
 {
-    public class InputActionMap : IEnumerable<InputAction>
+    public class InputActionMap
     {
         internal readonly List<InputAction> m_Actions = new List<InputAction>();
 
@@ -19,8 +18,6 @@ namespace UnityEngine.InputSystem
         public InputActionAsset asset { get; internal set; }
         public IReadOnlyList<InputAction> actions => m_Actions;
         public bool enabled => m_Actions.Any(a => a.enabled);
-
-        public InputAction this[string actionNameOrId] => FindAction(actionNameOrId, true);
 
         public InputAction FindAction(string actionNameOrId, bool throwIfNotFound = false)
         {
@@ -41,12 +38,6 @@ namespace UnityEngine.InputSystem
             foreach (var action in m_Actions)
                 action.Disable();
         }
-
-        public IEnumerator<InputAction> GetEnumerator() => m_Actions.GetEnumerator();
-
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
-
-        public override string ToString() => asset != null ? $"{asset.name}:{name}" : name;
     }
 
     public static class InputActionSetupExtensions

@@ -6,28 +6,24 @@ namespace UnityEngine.InputSystem
     public class InputDevice
     {
         public int deviceId { get; }
-        public string name { get; }
 
-        internal InputDevice(int deviceId, string name)
+        internal InputDevice(int deviceId)
         {
             this.deviceId = deviceId;
-            this.name = name;
         }
 
         public virtual void MakeCurrent()
         {
         }
-
-        public override string ToString() => $"{name} (id {deviceId})";
     }
 
     public class Keyboard : InputDevice
     {
         public ButtonControl escapeKey { get; }
 
-        internal Keyboard(int deviceId) : base(deviceId, "Keyboard")
+        internal Keyboard(int deviceId) : base(deviceId)
         {
-            escapeKey = new ButtonControl("escape", this);
+            escapeKey = new ButtonControl(this);
         }
 
         public static Keyboard current => InputSystem.s_Keyboard ?? (Keyboard)InputSystem.GetDevice(InputSystem.KeyboardDeviceId);
@@ -39,9 +35,9 @@ namespace UnityEngine.InputSystem
     {
         public ButtonControl buttonEast { get; }
 
-        internal Gamepad(int deviceId) : base(deviceId, "Gamepad" + deviceId)
+        internal Gamepad(int deviceId) : base(deviceId)
         {
-            buttonEast = new ButtonControl("buttonEast", this);
+            buttonEast = new ButtonControl(this);
         }
 
         public static Gamepad current => InputSystem.s_Gamepad;
@@ -56,20 +52,14 @@ namespace UnityEngine.InputSystem.Controls
     {
         internal int pressedFrame = -1;
 
-        public string name { get; }
         public InputDevice device { get; }
 
-        internal ButtonControl(string name, InputDevice device)
+        internal ButtonControl(InputDevice device)
         {
-            this.name = name;
             this.device = device;
         }
 
         // A key pressed by the host is down for one frame only.
-        public bool isPressed => pressedFrame == Time.frameCount;
         public bool wasPressedThisFrame => pressedFrame == Time.frameCount;
-        public bool wasReleasedThisFrame => pressedFrame >= 0 && pressedFrame == Time.frameCount - 1;
-
-        public override string ToString() => $"{device?.name}/{name}";
     }
 }

@@ -10,7 +10,6 @@ namespace UnityEngine.InputSystem
     {
         [SerializeField] private InputActionAsset m_Actions;
         [SerializeField] private string m_DefaultActionMap;
-        [SerializeField] private string m_DefaultControlScheme;
         [SerializeField] private InputSystemUIInputModule m_UIInputModule;
 
         private InputActionMap m_CurrentActionMap;
@@ -64,12 +63,6 @@ namespace UnityEngine.InputSystem
             }
         }
 
-        public string defaultControlScheme
-        {
-            get => m_DefaultControlScheme;
-            set => m_DefaultControlScheme = value;
-        }
-
         public InputActionMap currentActionMap
         {
             get => m_CurrentActionMap;
@@ -86,7 +79,6 @@ namespace UnityEngine.InputSystem
         public string currentControlScheme => m_CurrentControlScheme;
         public IReadOnlyList<InputDevice> devices => m_Devices;
         public int playerIndex => m_PlayerIndex;
-        public bool inputIsActive => m_InputActive;
 
         public InputSystemUIInputModule uiInputModule
         {
@@ -165,7 +157,7 @@ namespace UnityEngine.InputSystem
             m_InputActive = false;
             m_Devices = new List<InputDevice>();
             m_PlayerIndex = init != null ? init.playerIndex : -1;
-            m_CurrentControlScheme = init?.controlScheme ?? m_DefaultControlScheme;
+            m_CurrentControlScheme = init?.controlScheme;
             if (init?.device != null)
                 m_Devices.Add(init.device);
             if (m_Actions != null)
@@ -193,9 +185,6 @@ namespace UnityEngine.InputSystem
         {
             DeactivateInput();
             InputSystem.s_ActivePlayers.Remove(this);
-            var manager = InputSystem.s_Manager;
-            if (manager != null)
-                manager.NotifyPlayerLeft(this);
         }
 
         private void OnDestroy()

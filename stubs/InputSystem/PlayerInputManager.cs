@@ -1,4 +1,4 @@
-// Stands in for Unity: the Input System's PlayerInputManager (joins players from a prefab, raises onPlayerJoined / onPlayerLeft).
+// Stands in for Unity: the Input System's PlayerInputManager (joins players from a prefab, raises onPlayerJoined).
 using System;
 using System.Linq;
 
@@ -9,7 +9,6 @@ namespace UnityEngine.InputSystem
         [SerializeField] private GameObject m_PlayerPrefab;
 
         public event Action<PlayerInput> onPlayerJoined;
-        public event Action<PlayerInput> onPlayerLeft;
 
         public static PlayerInputManager instance => InputSystem.s_Manager;
 
@@ -18,8 +17,6 @@ namespace UnityEngine.InputSystem
             get => m_PlayerPrefab;
             set => m_PlayerPrefab = value;
         }
-
-        public int playerCount => PlayerInput.all.Count;
 
         public PlayerInput JoinPlayer(int playerIndex = -1, int splitScreenIndex = -1, string controlScheme = null, InputDevice pairWithDevice = null)
         {
@@ -38,8 +35,6 @@ namespace UnityEngine.InputSystem
 
         // Every PlayerInput that becomes enabled while a manager exists counts as joining, as in Unity.
         internal void NotifyPlayerJoined(PlayerInput player) => Raise(onPlayerJoined, player, "onPlayerJoined");
-
-        internal void NotifyPlayerLeft(PlayerInput player) => Raise(onPlayerLeft, player, "onPlayerLeft");
 
         private static void Raise(Action<PlayerInput> callbacks, PlayerInput player, string what)
         {

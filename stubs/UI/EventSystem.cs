@@ -17,7 +17,6 @@ namespace UnityEngine.EventSystems
         private static readonly List<EventSystem> s_EventSystems = new List<EventSystem>();
 
         private GameObject m_CurrentSelected;
-        private bool m_SelectionGuard;
 
         static EventSystem()
         {
@@ -43,7 +42,6 @@ namespace UnityEngine.EventSystems
         }
 
         public GameObject currentSelectedGameObject => m_CurrentSelected;
-        public bool alreadySelecting => m_SelectionGuard;
 
         private void OnEnable()
         {
@@ -57,18 +55,11 @@ namespace UnityEngine.EventSystems
 
         public void SetSelectedGameObject(GameObject selected)
         {
-            if (m_SelectionGuard)
-            {
-                Debug.LogError("Attempting to select " + selected + "while already selecting an object.");
-                return;
-            }
             if (selected == m_CurrentSelected)
             {
                 return;
             }
-            m_SelectionGuard = true;
             m_CurrentSelected = selected;
-            m_SelectionGuard = false;
         }
     }
 }

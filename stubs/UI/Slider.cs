@@ -8,9 +8,7 @@ namespace UnityEngine.UI
         public enum Direction
         {
             LeftToRight,
-            RightToLeft,
-            BottomToTop,
-            TopToBottom
+            RightToLeft
         }
 
         public class SliderEvent : UnityEvent<float>
@@ -19,7 +17,6 @@ namespace UnityEngine.UI
 
         private float m_MinValue = 0f;
         private float m_MaxValue = 1f;
-        private bool m_WholeNumbers;
         private float m_Value;
         private Direction m_Direction = Direction.LeftToRight;
         private RectTransform m_FillRect;
@@ -31,8 +28,7 @@ namespace UnityEngine.UI
         public Direction direction { get => m_Direction; set => m_Direction = value; }
         public SliderEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
 
-        // Like Unity, changing the range or wholeNumbers re-clamps the value and fires onValueChanged
-        // if that moves it.
+        // Like Unity, changing the range re-clamps the value and fires onValueChanged if that moves it.
         public float minValue
         {
             get => m_MinValue;
@@ -45,15 +41,9 @@ namespace UnityEngine.UI
             set { if (m_MaxValue != value) { m_MaxValue = value; Set(m_Value); } }
         }
 
-        public bool wholeNumbers
-        {
-            get => m_WholeNumbers;
-            set { if (m_WholeNumbers != value) { m_WholeNumbers = value; Set(m_Value); } }
-        }
-
         public virtual float value
         {
-            get => m_WholeNumbers ? Mathf.Round(m_Value) : m_Value;
+            get => m_Value;
             set => Set(value);
         }
 
@@ -65,10 +55,6 @@ namespace UnityEngine.UI
         protected virtual void Set(float input, bool sendCallback = true)
         {
             float newValue = Mathf.Clamp(input, minValue, maxValue);
-            if (m_WholeNumbers)
-            {
-                newValue = Mathf.Round(newValue);
-            }
             if (m_Value == newValue)
             {
                 return;

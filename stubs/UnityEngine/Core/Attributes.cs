@@ -38,7 +38,6 @@ namespace UnityEngine
     {
         public string fileName;
         public string menuName;
-        public int order;
     }
 
     [AttributeUsage(AttributeTargets.Class)]
@@ -69,9 +68,8 @@ namespace UnityEngine
 
 namespace UnityEngine.Serialization
 {
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public class FormerlySerializedAsAttribute : Attribute
+    // Gives `using UnityEngine.Serialization;` a namespace to resolve; src uses nothing from it.
+    internal static class NamespaceMarker
     {
-        public FormerlySerializedAsAttribute(string oldName) { }
     }
 }

@@ -29,15 +29,7 @@ namespace UnityEngine
             }
         }
 
-        public string tag
-        {
-            get => owner.tag;
-            set => owner.tag = value;
-        }
-
         public bool CompareTag(string tag) => owner.CompareTag(tag);
-
-        public Component GetComponent(Type type) => owner.GetComponent(type);
 
         public T GetComponent<T>() => owner.GetComponent<T>();
 
@@ -50,8 +42,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
 
         public T GetComponentInParent<T>(bool includeInactive = false) => owner.GetComponentInParent<T>(includeInactive);
-
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => owner.SendMessage(methodName, value, options);
 
         // Whether this component takes part in the frame: woken, active and (for a Behaviour) enabled.
         internal virtual bool IsEnabledSelf => true;
@@ -91,11 +81,7 @@ namespace UnityEngine
             return Engine.StartCoroutine(this, routine);
         }
 
-        public void StopCoroutine(Coroutine routine) => Engine.StopCoroutine(this, routine, null);
-
-        public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutine(this, null, routine);
-
-        public void StopAllCoroutines() => Engine.StopCoroutine(this, null, null);
+        public void StopCoroutine(Coroutine routine) => Engine.StopCoroutine(this, routine);
 
         public static void print(object message) => Debug.Log(message);
     }

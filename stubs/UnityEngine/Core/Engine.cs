@@ -27,7 +27,6 @@ namespace UnityEngine
         internal static string ActiveSceneName = "";
 
         public static event Action FrameStarted;
-        public static event Action FixedStepDone;
         public static event Action ResetDone;
 
         // Exceptions that scripts threw inside messages; Unity logs them and goes on.
@@ -99,7 +98,7 @@ namespace UnityEngine
             {
                 component.enableCalled = false;
                 if (!component.gameObject.activeInHierarchy)
-                    StopCoroutine(component as MonoBehaviour, null, null);
+                    StopCoroutine(component as MonoBehaviour, null);
                 Invoke(component, "OnDisable", null);
             }
         }
@@ -136,7 +135,6 @@ namespace UnityEngine
                     float frameDelta = Time.deltaTime;
                     Time.deltaTime = Time.fixedDeltaTime;
                     Broadcast("FixedUpdate");
-                    FixedStepDone?.Invoke();
                     Time.deltaTime = frameDelta;
                     RunStarts();
                 }
@@ -215,7 +213,6 @@ namespace UnityEngine
         {
             public MonoBehaviour Owner;
             public Coroutine Handle;
-            public IEnumerator Root;
             public Stack<IEnumerator> Stack = new Stack<IEnumerator>();
             public object Waiting;
             public float WakeTime;
@@ -224,16 +221,16 @@ namespace UnityEngine
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            var r = new Routine { Owner = owner, Handle = new Coroutine(), Root = routine };
+            var r = new Routine { Owner = owner, Handle = new Coroutine() };
             r.Stack.Push(routine);
             routines.Add(r);
             Step(r);
             return r.Handle;
         }
 
-        internal static void StopCoroutine(MonoBehaviour owner, Coroutine handle, IEnumerator routine)
+        internal static void StopCoroutine(MonoBehaviour owner, Coroutine handle)
         {
-            foreach (var r in routines.Where(r => r.Owner == (object)owner && (handle == null || r.Handle == handle) && (routine == null || r.Root == routine)).ToList())
+            foreach (var r in routines.Where(r => r.Owner == (object)owner && (handle == null || r.Handle == handle)).ToList())
                 Finish(r);
         }
 
@@ -369,7 +366,7 @@ namespace UnityEngine
                 component.enableCalled = false;
                 Invoke(component, "OnDisable", null);
             }
-            StopCoroutine(component as MonoBehaviour, null, null);
+            StopCoroutine(component as MonoBehaviour, null);
             if (component.awoken)
                 Invoke(component, "OnDestroy", null);
             component.destroyed = true;

@@ -2,11 +2,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+    public enum SendMessageOptions { RequireReceiver }
 
     public sealed class GameObject : Object
     {
@@ -23,12 +22,6 @@ namespace UnityEngine
         {
         }
 
-        public GameObject(string name, params Type[] components) : this(name, false)
-        {
-            foreach (var type in components)
-                AddComponent(type);
-        }
-
         internal GameObject(string name, bool quiet)
         {
             this.name = name;
@@ -40,12 +33,10 @@ namespace UnityEngine
         }
 
         public Transform transform => (Transform)ComponentList[0];
-        public GameObject gameObject => this;
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
         public bool activeSelf => activeSelfValue;
         public bool activeInHierarchy => activeSelfValue && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-        public Scene scene => new Scene(transform.root.gameObject.sceneName);
 
         internal bool IsAsset
         {
@@ -149,8 +140,6 @@ namespace UnityEngine
         }
 
         public static GameObject Find(string name) => Engine.GameObjects.FirstOrDefault(g => g.name == name && !g.IsAsset && g.activeInHierarchy);
-
-        public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
 
         public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.GameObjects.Where(g => g.tag == tag && !g.IsAsset && g.activeInHierarchy).ToArray();
     }

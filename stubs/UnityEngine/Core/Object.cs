@@ -12,7 +12,7 @@ namespace UnityEngine
     public enum FindObjectsInactive { Exclude, Include }
 
     [Flags]
-    public enum HideFlags { None = 0, HideInHierarchy = 1, DontSave = 52, HideAndDontSave = 61 }
+    public enum HideFlags { HideAndDontSave = 61 }
 
     public class Object
     {
@@ -22,8 +22,6 @@ namespace UnityEngine
 
         public virtual string name { get; set; } = "";
         public HideFlags hideFlags { get; set; }
-
-        public int GetInstanceID() => instanceId;
 
         public override string ToString() => $"{name} ({GetType().Name})";
 
@@ -83,23 +81,11 @@ namespace UnityEngine
             });
         }
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Clone(original, go =>
-            {
-                go.transform.SetParent(parent, false);
-                go.transform.position = position;
-                go.transform.rotation = rotation;
-            });
-        }
-
         public static T FindFirstObjectByType<T>() where T : Object => FindObjectsByType<T>(FindObjectsInactive.Exclude, FindObjectsSortMode.InstanceID).FirstOrDefault();
 
         public static T FindFirstObjectByType<T>(FindObjectsInactive findObjectsInactive) where T : Object => FindObjectsByType<T>(findObjectsInactive, FindObjectsSortMode.InstanceID).FirstOrDefault();
 
         public static T FindAnyObjectByType<T>() where T : Object => FindFirstObjectByType<T>();
-
-        public static T FindAnyObjectByType<T>(FindObjectsInactive findObjectsInactive) where T : Object => FindFirstObjectByType<T>(findObjectsInactive);
 
         public static T[] FindObjectsByType<T>(FindObjectsSortMode sortMode) where T : Object => FindObjectsByType<T>(FindObjectsInactive.Exclude, sortMode);
 

@@ -30,28 +30,8 @@ namespace UnityEngine
 
         public AnimationCurve(params Keyframe[] keys)
         {
-            this.keys = keys;
-        }
-
-        public Keyframe[] keys
-        {
-            get => (Keyframe[])_keys.Clone();
-            set
-            {
-                _keys = value != null ? (Keyframe[])value.Clone() : new Keyframe[0];
-                Array.Sort(_keys, (a, b) => a.time.CompareTo(b.time));
-            }
-        }
-
-        public int length => _keys.Length;
-
-        public Keyframe this[int index] => _keys[index];
-
-        public int AddKey(float time, float value)
-        {
-            var list = new System.Collections.Generic.List<Keyframe>(_keys) { new Keyframe(time, value) };
-            keys = list.ToArray();
-            return Array.FindIndex(_keys, k => k.time == time);
+            _keys = keys != null ? (Keyframe[])keys.Clone() : new Keyframe[0];
+            Array.Sort(_keys, (a, b) => a.time.CompareTo(b.time));
         }
 
         public float Evaluate(float time)
@@ -105,16 +85,6 @@ namespace UnityEngine
                 return new AnimationCurve(new Keyframe(timeStart, valueStart));
             }
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
-        }
-
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            if (timeStart == timeEnd)
-            {
-                return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            }
-            float tangent = (valueEnd - valueStart) / (timeEnd - timeStart);
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
         }
     }
 }

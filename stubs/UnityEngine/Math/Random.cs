@@ -10,9 +10,6 @@ namespace UnityEngine
             rng = new System.Random(seed);
         }
 
-        // Inclusive of 0 and 1.
-        public static float value => rng.Next(0, 0x1000001) / (float)0x1000000;
-
         // minInclusive..maxExclusive; a reversed range gives (max, min] like Unity.
         public static int Range(int minInclusive, int maxExclusive)
         {
@@ -25,12 +22,6 @@ namespace UnityEngine
                 return (int)(minInclusive - rng.NextInt64((long)minInclusive - maxExclusive));
             }
             return minInclusive;
-        }
-
-        // Both ends inclusive.
-        public static float Range(float minInclusive, float maxInclusive)
-        {
-            return minInclusive + (maxInclusive - minInclusive) * value;
         }
     }
 }

@@ -9,7 +9,6 @@ namespace UnityEngine
     {
         private readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         private readonly Dictionary<string, int> ints = new Dictionary<string, int>();
-        private readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         private string playedState;
         private float playedTime;
 
@@ -35,8 +34,6 @@ namespace UnityEngine
         public bool GetBool(string name) => bools.TryGetValue(name, out var v) && v;
         public void SetInteger(string name, int value) { ints[name] = value; }
         public int GetInteger(string name) => ints.TryGetValue(name, out var v) ? v : 0;
-        public void SetFloat(string name, float value) { floats[name] = value; }
-        public float GetFloat(string name) => floats.TryGetValue(name, out var v) ? v : 0f;
         public void SetTrigger(string name) { bools[name] = true; }
         public void ResetTrigger(string name) { bools[name] = false; }
 
@@ -82,26 +79,19 @@ namespace UnityEngine
         {
             if (stateName == null || runtimeAnimatorController == null || !runtimeAnimatorController.behaviours.TryGetValue(stateName, out var list))
                 return;
-            var info = GetCurrentAnimatorStateInfo(0);
             foreach (var behaviour in list)
             {
                 if (enter)
-                    behaviour.OnStateEnter(this, info, 0);
+                    behaviour.OnStateEnter(this, default, 0);
                 else
-                    behaviour.OnStateExit(this, info, 0);
+                    behaviour.OnStateExit(this, default, 0);
             }
-        }
-
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
-        {
-            AnimationClip clip = FindClip(StateName);
-            return new AnimatorStateInfo(StateName, playedTime, clip != null ? clip.length : 0f);
         }
 
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
         {
             AnimationClip clip = FindClip(StateName);
-            return clip != null ? new[] { new AnimatorClipInfo(clip, 1f) } : new AnimatorClipInfo[0];
+            return clip != null ? new[] { new AnimatorClipInfo(clip) } : new AnimatorClipInfo[0];
         }
 
         private AnimationClip FindClip(string stateName)
@@ -117,33 +107,19 @@ namespace UnityEngine
         }
     }
 
+    // What a StateMachineBehaviour is told about the state; the scripts read none of it.
     public struct AnimatorStateInfo
     {
-        private readonly string stateName;
-
-        internal AnimatorStateInfo(string stateName, float normalizedTime, float length)
-        {
-            this.stateName = stateName;
-            this.normalizedTime = normalizedTime;
-            this.length = length;
-        }
-
-        public float normalizedTime { get; }
-        public float length { get; }
-
-        public bool IsName(string name) => stateName != null && stateName == name;
     }
 
     public struct AnimatorClipInfo
     {
-        internal AnimatorClipInfo(AnimationClip clip, float weight)
+        internal AnimatorClipInfo(AnimationClip clip)
         {
             this.clip = clip;
-            this.weight = weight;
         }
 
         public AnimationClip clip { get; }
-        public float weight { get; }
     }
 
     public class RuntimeAnimatorController : Object

@@ -18,18 +18,12 @@ namespace UnityEngine
         }
 
         public float length { get; private set; }
-        public int samples { get; private set; }
-        public int channels { get; private set; }
-        public int frequency { get; private set; }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
             return new AudioClip
             {
                 name = name,
-                samples = lengthSamples,
-                channels = channels,
-                frequency = frequency,
                 length = frequency > 0 ? (float)lengthSamples / frequency : 0f,
             };
         }
@@ -53,7 +47,6 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
         public float spatialBlend { get; set; }
 

@@ -11,12 +11,6 @@ namespace UnityEngine
             set { linearVelocity = new Vector2(value, linearVelocity.y); }
         }
 
-        public float linearVelocityY
-        {
-            get { return linearVelocity.y; }
-            set { linearVelocity = new Vector2(linearVelocity.x, value); }
-        }
-
         // Moves the body by its velocity each fixed step; no gravity, no contacts.
         private void FixedUpdate()
         {

@@ -3,7 +3,6 @@ namespace UnityEngine
 {
     public class Renderer : Component
     {
-        public bool enabled { get; set; } = true;
         public int sortingOrder { get; set; }
         public string sortingLayerName { get; set; } = "Default";
     }
@@ -12,7 +11,6 @@ namespace UnityEngine
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
     }
 
     public class Sprite : Object
@@ -21,26 +19,20 @@ namespace UnityEngine
         {
         }
 
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public float pixelsPerUnit { get; private set; }
-
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
         {
-            return new Sprite { texture = texture, rect = rect, pixelsPerUnit = pixelsPerUnit };
+            return new Sprite();
         }
     }
 
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum TextureFormat { RGBA32 = 4 }
 
-    public enum FilterMode { Point, Bilinear, Trilinear }
+    public enum FilterMode { Point, Bilinear }
 
-    public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
+    public enum TextureWrapMode { Repeat, Clamp }
 
     public class Texture : Object
     {
-        public int width { get; protected set; }
-        public int height { get; protected set; }
         public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
         public TextureWrapMode wrapMode { get; set; }
     }
@@ -55,13 +47,8 @@ namespace UnityEngine
 
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
-            this.width = width;
-            this.height = height;
-            format = textureFormat;
             pixels = new Color[width * height];
         }
-
-        public TextureFormat format { get; }
 
         public void SetPixels(Color[] colors)
         {
@@ -88,18 +75,9 @@ namespace UnityEngine
     {
         public Material(Shader shader)
         {
-            this.shader = shader;
             name = shader != null ? shader.name : "";
         }
 
-        public Material(Material source)
-        {
-            shader = source.shader;
-            color = source.color;
-            name = source.name;
-        }
-
-        public Shader shader { get; set; }
         public Color color { get; set; } = Color.white;
     }
 }
@@ -107,5 +85,7 @@ namespace UnityEngine
 namespace UnityEngine.Rendering
 {
     // Gives `using UnityEngine.Rendering;` a namespace to resolve; src uses nothing from it.
-    public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
+    internal static class NamespaceMarker
+    {
+    }
 }
