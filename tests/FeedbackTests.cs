@@ -4,7 +4,6 @@ using System.Linq;
 using System.Reflection;
 using Unity.Cinemachine;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -15,9 +14,7 @@ public class FeedbackTests
 
     static void Battle()
     {
-        Play.Boot();
-        PlayerConfigurationManager.Instance.SetCharacterIDs(1, 2);
-        SceneManager.LoadScene(Scenes.Battle);
+        Play.Battle(1, 2);
         Play.Do("wait 215");
     }
 

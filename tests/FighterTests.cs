@@ -1,7 +1,6 @@
 // Fighter moves, hits and the thrown shield, played in a battle of Alma (player 1) against Chuck (player 2).
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 using Object = UnityEngine.Object;
 using S = PlayerState;
@@ -16,9 +15,7 @@ public class FighterTests
 
     static void Battle(int frames = 210)
     {
-        Play.Boot();
-        PlayerConfigurationManager.Instance.SetCharacterIDs(1, 2);
-        SceneManager.LoadScene(Scenes.Battle);
+        Play.Battle(1, 2);
         Play.Do($"wait {frames}");
     }
 

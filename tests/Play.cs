@@ -2,6 +2,7 @@
 using System;
 using System.IO;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 public static class Play
 {
@@ -10,6 +11,15 @@ public static class Play
     {
         PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), $"prefs-{Guid.NewGuid():N}.txt");
         Scenes.Boot();
+    }
+
+    // Character and stage select's picks, then the battle loaded, as the VS screen would.
+    public static void Battle(int p1, int p2, int stage = 0)
+    {
+        Boot();
+        PlayerConfigurationManager.Instance.SetCharacterIDs(p1, p2);
+        PlayerConfigurationManager.Instance.SetSelectedStageIndex(stage);
+        SceneManager.LoadScene(Scenes.Battle);
     }
 
     public static string Do(params string[] lines)

@@ -19,13 +19,7 @@ public class RoundTests
     static string[] Announced => GameObject.Find("anouncerVoiceSource").GetComponent<AudioSource>().PlayedOneShots.Select(c => c.name).ToArray();
 
     // Chuck against Schimblo, as character and stage select leave it.
-    static void Battle(int stage = 0)
-    {
-        Play.Boot();
-        PlayerConfigurationManager.Instance.SetCharacterIDs(2, 7);
-        PlayerConfigurationManager.Instance.SetSelectedStageIndex(stage);
-        SceneManager.LoadScene(Scenes.Battle);
-    }
+    static void Battle(int stage = 0) => Play.Battle(2, 7, stage);
 
     // The players swing together and each one's sword touches the other once it is out.
     static void Swing(params int[] players)
