@@ -38,7 +38,7 @@ public static partial class Scenes
         Add<GameTimer>(Obj("GameTimer"));
         var events = Obj("EventSystem");
         var eventSystem = Add<EventSystem>(events);
-        Add<InputSystemUIInputModule>(events);
+        Add<InputSystemUIInputModule>(events, ("move", InputActionReference.Create(Controls.FindAction("GameplayControls/Move"))));
 
         var cameraObject = Obj("Main Camera");
         cameraObject.tag = "MainCamera";
@@ -57,11 +57,11 @@ public static partial class Scenes
         Add<CameraTargetGroupManager>(group, ("targetGroup", targetGroup), ("targetRadius", 3f));
         var virtualCamera = Obj("CinemachineCamera");
         virtualCamera.transform.position = new Vector3(0f, 1f, -10f);
-        var cinemachineCamera = Add<CinemachineCamera>(virtualCamera, ("Lens", new LensSettings { FieldOfView = 40f, OrthographicSize = 6f, NearClipPlane = 0.1f, FarClipPlane = 5000f }));
+        var cinemachineCamera = Add<CinemachineCamera>(virtualCamera, ("Lens", new LensSettings { FieldOfView = 40f, OrthographicSize = 6f, NearClipPlane = 0.1f, FarClipPlane = 5000f }), ("Follow", group.transform));
         Add<CinemachineGroupFraming>(virtualCamera);
         Add<CinemachinePositionComposer>(virtualCamera);
         Add<CinemachineBasicMultiChannelPerlin>(virtualCamera);
-        Add<FightingCameraController>(virtualCamera, ("targetGroup", targetGroup), ("cinemachineCamera", cinemachineCamera), ("outputCamera", camera));
+        Add<FightingCameraController>(virtualCamera, ("targetGroup", targetGroup), ("cinemachineCamera", cinemachineCamera), ("outputCamera", camera), ("autoDetectFacingFromScale", false));
         Add<CinemachineDamageZoomController>(virtualCamera, ("cinemachineCamera", cinemachineCamera), ("targetGroup", targetGroup), ("cinemachineBrain", brain), ("outputCamera", camera));
         Add<ScreenShakeManager>(Obj("ScreenShakeManager"));
         var anchor = Add<CameraAnchor>(Obj("CameraAnchor"));
@@ -114,16 +114,17 @@ public static partial class Scenes
         var p2Name = Add<TextMeshProUGUI>(Obj("P2 Name", canvas.transform));
         var transition = Obj("LevelLoader", canvas.transform);
         var loadScene = Add<LoadScene>(transition, ("transition", Add<Animator>(transition)));
+        var loadMainMenu = Add<LoadMainMenu>(transition, ("loadSceneScript", loadScene), ("trackerSO", SceneTracker));
 
         var health = Engine.Prefab("Health Bar");
         Add<RectTransform>(health);
-        Add<HealthUpdater>(health, ("healthSlider", Add<Slider>(health)));
+        Add<HealthUpdater>(health, ("healthSlider", Add<Slider>(health, ("interactable", false))));
         var shieldPip = Engine.Prefab("Shield Pip");
         Add<RectTransform>(shieldPip);
-        Add<ShieldUpdater>(shieldPip, ("shieldBar", Add<Slider>(shieldPip)));
+        Add<ShieldUpdater>(shieldPip, ("shieldBar", Add<Slider>(shieldPip, ("interactable", false))));
         var roundPip = Engine.Prefab("Round Pip");
         Add<RectTransform>(roundPip);
-        Add<RoundUpdater>(roundPip, ("roundBar", Add<Slider>(roundPip)));
+        Add<RoundUpdater>(roundPip, ("roundBar", Add<Slider>(roundPip, ("interactable", false))));
 
         var matchPoint = Add<anouncerLinePlayer>(Obj("Match Point Announcer"), ("line", Sound("Match Point", 1.2f)));
         var fight = Add<anouncerLinePlayer>(Obj("Fight Announcer"), ("line", Sound("Fight", 0.8f)));
@@ -194,7 +195,6 @@ public static partial class Scenes
             Add<WhenDashingVFX>(fighter, ("vfxPrefab", dashTrail));
             Add<CharacterShadow>(fighter);
             Add<PlayerUIController>(fighter);
-            Add<menu_opener>(fighter);
             Add<AttackClips>(fighter, ("hitbox", hitboxCollider), ("sword", sword));
             return fighter;
         }
@@ -223,36 +223,56 @@ public static partial class Scenes
         var mainPage = Obj("Main Page", pauseGui.transform);
         var soundPage = Obj("Sound Page", pauseGui.transform);
         var controlsPage = Obj("Controls Page", pauseGui.transform);
-        Button PauseButton(string name, GameObject page, string label)
+        Button PauseButton(string name, GameObject page, string label, float y)
         {
             var button = Obj(name, page.transform);
+            button.transform.position = new Vector3(0f, y, 0f);
             Add<Image>(button);
-            Add<pauseMenubutton>(button, ("text", Add<TextMeshProUGUI>(Obj("Label", button.transform), ("text", label))));
+            var highlight = Add<pauseMenubutton>(button, ("text", Add<TextMeshProUGUI>(Obj("Label", button.transform), ("text", label))));
+            Trigger(button, EventTriggerType.Select, highlight.HighlightButton);
+            Trigger(button, EventTriggerType.Deselect, highlight.Unhighlightbutton);
+            Trigger(button, EventTriggerType.PointerDown, highlight.PressedButton);
             return Add<Button>(button);
         }
-        var resume = PauseButton("Resume", mainPage, "Resume");
-        var soundButton = PauseButton("Sound", mainPage, "Sound");
-        var controlsButton = PauseButton("Controls", mainPage, "Controls");
-        var masterSlider = Add<Slider>(Obj("MasterSlider", soundPage.transform));
-        Add<Slider>(Obj("MusicSlider", soundPage.transform));
-        Add<Slider>(Obj("SfxSlider", soundPage.transform));
-        Add<Slider>(Obj("VoicesSlider", soundPage.transform));
-        var soundBack = PauseButton("SoundBack", soundPage, "Back");
-        var controlsBack = PauseButton("ControlsBack", controlsPage, "Back");
+        // The sound page's options sit after its buttons, so the buttons are awake when the options
+        // select the Back button on opening.
+        var soundButtons = Obj("Sound Buttons", soundPage.transform);
+        var soundOptionsObject = Obj("Sound Options", soundPage.transform);
+        Slider SoundSlider(string name, float y)
+        {
+            var slider = Obj(name, soundOptionsObject.transform);
+            slider.transform.position = new Vector3(0f, y, 0f);
+            return Add<Slider>(slider);
+        }
+        var resume = PauseButton("Resume", mainPage, "Resume", 2f);
+        var soundButton = PauseButton("Sound", mainPage, "Sound", 1f);
+        var controlsButton = PauseButton("Controls", mainPage, "Controls", 0f);
+        var mainMenuButton = PauseButton("MainMenu", mainPage, "Main Menu", -1f);
+        var masterSlider = SoundSlider("MasterSlider", 2f);
+        SoundSlider("MusicSlider", 1f);
+        SoundSlider("SfxSlider", 0f);
+        SoundSlider("VoicesSlider", -1f);
+        var soundControls = PauseButton("SoundControls", soundButtons, "Controls", -2f);
+        var soundBack = PauseButton("SoundBack", soundButtons, "Back", -3f);
+        var controlsBack = PauseButton("ControlsBack", controlsPage, "Back", -3f);
         mainPage.SetActive(false);
         soundPage.SetActive(false);
         controlsPage.SetActive(false);
         pauseGui.SetActive(false);
         var pauseMenus = Add<menuController>(pauseGui, ("soundMenu", soundPage), ("defaultSoundMenuButton", masterSlider.gameObject), ("controlsMenu", controlsPage),
             ("defaultControlsMenuButton", controlsBack.gameObject), ("mainMenu", mainPage), ("defaultMainMenuButton", resume.gameObject), ("eventSystem", eventSystem));
-        Add<optionsMenuControler>(soundPage, ("back_button", soundBack.gameObject), ("options_button", soundButton.gameObject), ("options_menu", soundPage), ("Controls_menu", controlsPage));
+        var soundOptions = Add<optionsMenuControler>(soundOptionsObject, ("back_button", soundBack.gameObject), ("options_button", soundButton.gameObject), ("options_menu", soundPage), ("Controls_menu", controlsPage));
         Add<AudioSource>(sounds, ("playOnAwake", false));
         Add<soundManager>(sounds);
-        var pause = Add<PauseMenu>(Obj("PauseMenu"), ("menu", mainPage), ("firstSelected", resume.gameObject),
+        // Menu opens the pause through PauseMenu alone; menu_opener is not on the fighters.
+        var pause = Add<PauseMenu>(Obj("PauseMenu"), ("menu", pauseGui), ("firstSelected", resume.gameObject), ("pages", pauseMenus),
             ("pauseAction", InputActionReference.Create(Controls.FindAction("GameplayControls/Menu"))));
         resume.onClick.AddListener(pause.TogglePause);
         soundButton.onClick.AddListener(pauseMenus.openSoundMenu);
         controlsButton.onClick.AddListener(pauseMenus.openControlsMenu);
+        mainMenuButton.onClick.AddListener(pause.BackToMainMenu);
+        mainMenuButton.onClick.AddListener(loadMainMenu.Load);
+        soundControls.onClick.AddListener(soundOptions.openControls);
         soundBack.onClick.AddListener(pauseMenus.openMainMenu);
         controlsBack.onClick.AddListener(pauseMenus.openMainMenu);
 

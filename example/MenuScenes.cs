@@ -91,7 +91,9 @@ public static partial class Scenes
             Add<Image>(chibiArt, ("sprite", Art(label + " Chibi")));
             chibiArt.SetActive(false);
             var chibiVideos = Obj(name + " Chibi Video", button.transform);
-            Add<ButtonBehavior>(button, ("buttonText", text), ("chibiArt", chibiArt), ("chibiVideos", chibiVideos), ("videoPlayer", Add<VideoPlayer>(chibiVideos)));
+            var behavior = Add<ButtonBehavior>(button, ("buttonText", text), ("chibiArt", chibiArt), ("chibiVideos", chibiVideos), ("videoPlayer", Add<VideoPlayer>(chibiVideos)));
+            Trigger(button, EventTriggerType.Select, behavior.raiseButton, behavior.revealColoredChibi);
+            Trigger(button, EventTriggerType.Deselect, behavior.lowerButton, behavior.hideColoredChibi);
             return Add<Button>(button);
         }
         var play = MenuButton("PlayButton", "Play");

@@ -67,7 +67,8 @@ public class CharacterSelectController : MonoBehaviour
         new CharacterStatData {characterName = "Vanessa", strength = "Sliding attacks", weakness = "Slippery"},     //  2
         new CharacterStatData {characterName = "Todd", strength = "Deceptive Range", weakness = "Harder to control"},       //  3
         new CharacterStatData {characterName = "Sunthia", strength = "Fast", weakness = "Short Range"},             //  4
-        new CharacterStatData {characterName = "Schimblo", strength = "glarp invulgnarp", weakness = "oui mal backdarple"}//  5
+        new CharacterStatData {characterName = "Enyo", strength = "", weakness = ""},                               //  5
+        new CharacterStatData {characterName = "Schimblo", strength = "glarp invulgnarp", weakness = "oui mal backdarple"}//  6
     };
     
     [System.Serializable] public struct CharacterStatData { public string characterName; public string strength; public string weakness;}

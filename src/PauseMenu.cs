@@ -7,6 +7,7 @@ public class PauseMenu : MonoBehaviour
     [SerializeField] GameObject menu;
     [SerializeField] GameObject firstSelected;
     [SerializeField] InputActionReference pauseAction;
+    [SerializeField] menuController pages;
 
     bool isPaused;
 
@@ -31,6 +32,8 @@ public class PauseMenu : MonoBehaviour
     {
         isPaused = !isPaused;
         menu.SetActive(isPaused);
+        // The pages turn the fighters' Move, Attack and Block off while paused and back on after.
+        if (isPaused) pages.openMainMenu(); else pages.closeEverything();
 
         // A time scale of zero freezes everything driven by scaled time; the pause action still
         // works because it is handled as an input callback.

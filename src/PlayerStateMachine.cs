@@ -245,7 +245,7 @@ public class PlayerStateMachine : MonoBehaviour, IDamageable
                 break;
 
             case PlayerState.Dashing:
-                float moveSpeedMultiplier = storedMoveAmount > 0 ? stats.DashForwardSpeed : stats.DashBackwardsSpeed;
+                float moveSpeedMultiplier = storedMoveAmount * (transform.eulerAngles.y == 0 ? 1f : -1f) > 0 ? stats.DashForwardSpeed : stats.DashBackwardsSpeed;
                 controller.SetVelocityX(storedMoveAmount * moveSpeedMultiplier, 0);
 
                 controller.PlayDashSount();
@@ -845,9 +845,9 @@ public class PlayerStateMachine : MonoBehaviour, IDamageable
                     return false;
             }
             storedMoveAmount = finalMoveAmount;
-            // Positive input counts as forward and uses the forward dash frames; negative input
-            // uses the back dash frames.
-            dashDurationFrames = finalMoveAmount > 0 ? stats.ForwardDashActiveFrames : stats.BackDashActiveFrames;
+            // Input toward the facing side counts as forward and uses the forward dash frames;
+            // input away from it uses the back dash frames.
+            dashDurationFrames = finalMoveAmount * (transform.eulerAngles.y == 0 ? 1f : -1f) > 0 ? stats.ForwardDashActiveFrames : stats.BackDashActiveFrames;
             ChangeState(PlayerState.Dashing);
             return true;
         }

@@ -20,9 +20,9 @@ public class ShieldSpawner : MonoBehaviour
     [SerializeField] private int hitlagFrames = 6;
 
     /// <summary>
-    /// Spawns the shield at this object's position facing the thrower's way, arms it as a
-    /// ShieldThrow hit owned by playerID and launches it; the shield stun comes from the thrower's
-    /// stats.
+    /// Spawns the shield at this object's position facing the thrower's way on the thrower's
+    /// hurtbox layer, arms it as a ShieldThrow hit owned by playerID and launches it; the shield
+    /// stun comes from the thrower's stats.
     /// </summary>
     public ShieldProjectile Shoot(int velocity, int playerID, PlayerStats stats, PlayerStateMachine owner)
     {
@@ -31,6 +31,19 @@ public class ShieldSpawner : MonoBehaviour
 
         Quaternion facing = owner != null ? owner.transform.rotation : transform.rotation;
         ShieldProjectile projectile = Instantiate(shieldProjectilePrefab, transform.position, facing);
+        // The prefab serves either side, so the shield takes the thrower's hurtbox layer, which is
+        // the layer the other player's shield looks for.
+        if (owner != null)
+        {
+            foreach (Collider2D hurtbox in owner.GetComponentsInChildren<Collider2D>(true))
+            {
+                if (hurtbox.CompareTag("Hurtbox"))
+                {
+                    foreach (Collider2D shieldCollider in projectile.GetComponentsInChildren<Collider2D>(true))
+                        shieldCollider.gameObject.layer = hurtbox.gameObject.layer;
+                }
+            }
+        }
 
         HitboxData data = new HitboxData(playerID, hitboxID, partID, HitboxType.ShieldThrow, damage, knockbackAmount, hitlagFrames, stats.ShieldStunEarlyFrames);
         ShieldProjectileHitsript hitscript = projectile.GetComponentInChildren<ShieldProjectileHitsript>();

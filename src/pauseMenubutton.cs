@@ -6,10 +6,10 @@ public class pauseMenubutton : MonoBehaviour
 {
     [SerializeField] TextMeshProUGUI text;
     private string initialtext;
-    void Start()
+    void Awake()
     {
-        // Stores the label once; Start runs before any highlight call, so the "On " prefix is
-        // never added twice.
+        // Stores the label once; Awake runs when the button is first shown, before the selection
+        // that highlights it, so the "On " prefix is never added twice.
         initialtext = text.text;
     }
 

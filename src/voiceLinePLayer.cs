@@ -198,7 +198,7 @@ public class voiceLinePLayer : MonoBehaviour
             line_delay = clip.length + line_padding;
             source.Stop();
             source.clip = clip;
-            source.volume = volumeScale;
+            source.volume = volumeScale * (newSoundManager.Instance != null ? newSoundManager.Instance.voiceVolume * newSoundManager.Instance.masterVolume : 1f);
             source.Play();
             // Set only when a clip actually plays, so a dropped or empty request never blocks
             // others.

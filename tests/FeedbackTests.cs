@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using Unity.Cinemachine;
 using UnityEngine;
+using UnityEngine.InputSystem;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -20,7 +21,7 @@ public class FeedbackTests
 
     static void Swing() => Play.Do("press 1 Attack", "wait 1", "release 1 Attack", "wait 6", "touch 1 hitbox");
 
-    // A dash and a hit: edge-triggered sounds, the hit voice line, the fight call, self-clearing dash effects, the shadow.
+    // A dash and a hit: edge-triggered sounds, the hit voice line at the voice volume, the fight call, self-clearing dash effects, the shadow.
     [Fact]
     public void Feedback_DashAndHit_PlaySoundsLinesAndEffects()
     {
@@ -38,8 +39,10 @@ public class FeedbackTests
         Assert.False(dust.gameObject.activeSelf);
         var shadow = p1.Find("[CharacterShadow]");
         Assert.Equal((p1.position.x, p1.position.y - 0.05f), (shadow.position.x, shadow.position.y));
+        newSoundManager.Instance.setVoiceVolume(0.5f);
         Swing();
         Play.Do("wait 12");
+        Assert.Matches(@"sound Voice Source: Chuck Hit \d volume 0.5\n", Play.Look());
         var sounds = GameObject.Find("Sound Manager").GetComponentsInChildren<AudioSource>().SelectMany(s => s.PlayedOneShots).Select(c => c.name).ToList();
         Assert.Equal(new[] { "Dash Whoosh", "Swing", "Hitstun" }, sounds.Where(new[] { "Dash Whoosh", "Dash Swing", "Swing", "Hitstun" }.Contains));
         Assert.StartsWith("Chuck Hit", Host.Fighter(2).transform.Find("Voice Source").GetComponent<AudioSource>().clip.name);
@@ -55,7 +58,7 @@ public class FeedbackTests
         Assert.True(PanTarget.position.x > pan + 0.5f);
         Assert.Equal((Host.Fighter(1).transform.position.x + 4f) / 2f, CameraAnchor.Instance.transform.position.x, 3);
         Assert.Equal(Cam.orthographicSize / 5f, GameObject.Find("Shape Slasher Sky").transform.localScale.x, 3);
-        Assert.Equal(1f, GameObject.Find("Right Wall").transform.position.y);
+        Assert.Equal((15f * PanTarget.position.x + Host.Fighter(1).transform.position.x + Host.Fighter(2).transform.position.x) / 17f, Cam.transform.position.x, 2);
         Play.Do("wait 180");
         foreach (var (guard, hits) in new[] { ("press 2 Block", 0), ("release 2 Block", 1) })
         {
@@ -73,28 +76,50 @@ public class FeedbackTests
         Assert.Equal((2f, 3f), (group.Targets.Last().Weight, group.Targets.Last().Radius));
     }
 
-    // Menu pauses the fight on the pause page; Sound and Back switch pages; Resume unpauses and hides it.
+    // Menu (either player) pauses on the main page with the fighters' Move/Attack/Block off and Resume highlighted; moving
+    // highlights the next button; Resume or Menu again unpauses with controls on, each time, after Sound -> Back and Controls -> Back too.
     [Fact]
-    public void Pause_MenuPausesPagesSwitchAndResumeContinues()
+    public void Pause_OpensAndCloses_ThreeTimes_ControlsComeBack()
     {
         Battle();
         var gui = GameObject.Find("Sound Manager").transform.GetChild(0);
-        GameObject main = gui.Find("Main Page").gameObject, sound = gui.Find("Sound Page").gameObject;
-        float x = Host.Fighter(1).transform.position.x;
+        var main = gui.Find("Main Page").gameObject;
+        var move = Host.Fighter(1).GetComponent<PlayerInput>().actions.FindAction("Move");
+        foreach (var (opener, page, close) in new[] { (2, "Sound", "click Resume"), (1, "Controls", "press 2 Menu"), (1, null, "click Resume") })
+        {
+            float x = Host.Fighter(1).transform.position.x;
+            Play.Tap(opener, "Menu");
+            Play.Do("press 1 Move 1 0", "wait 1", "release 1 Move", "wait 20");
+            Assert.True(main.activeInHierarchy);
+            Assert.Equal((0f, x, false), (Time.timeScale, Host.Fighter(1).transform.position.x, move.enabled));
+            Assert.Contains("Label: On Resume", Play.Look());
+            if (page != null)
+            {
+                var shown = gui.Find(page + " Page").gameObject;
+                Play.Do($"click {page}", "wait 1");
+                Assert.True(shown.activeSelf && !main.activeSelf);
+                Play.Do($"click {page}Back", "wait 1");
+                Assert.True(main.activeSelf && !shown.activeSelf);
+            }
+            Play.Do("press 1 Move 0 -1", "wait 1", "release 1 Move", "wait 1");
+            var look = Play.Look();
+            Assert.Contains("Label: On Sound", look);
+            Assert.Contains("Label: Resume", look);
+            Play.Do(close, "wait 1", "release 2 Menu", "wait 1");
+            Assert.Equal((false, 1f, true), (gui.gameObject.activeSelf, Time.timeScale, move.enabled));
+            Play.Do("press 1 Move 1 0", "wait 1", "release 1 Move", "wait 20");
+            Assert.True(Host.Fighter(1).transform.position.x > x + 1f);
+        }
+    }
+
+    // The pause main page's Main Menu button unfreezes time and leads back to the main menu.
+    [Fact]
+    public void Pause_MainMenuButton_LeadsToMainMenu()
+    {
+        Battle();
         Play.Tap(1, "Menu");
-        Play.Do("press 1 Move 1 0", "wait 1", "release 1 Move", "wait 20");
-        Assert.True(gui.gameObject.activeSelf && main.activeSelf);
-        Assert.Equal((0f, x), (Time.timeScale, Host.Fighter(1).transform.position.x));
-        Play.Do("click Sound", "wait 1");
-        Assert.True(sound.activeSelf && !main.activeSelf);
-        Play.Do("click SoundBack", "wait 1");
-        Assert.True(main.activeSelf && !sound.activeSelf);
-        var resume = main.transform.Find("Resume");
-        resume.GetComponent<pauseMenubutton>().HighlightButton();
-        Assert.Contains("Label: On Resume", Play.Look());
-        Play.Do("click Resume", "wait 1");
-        Assert.Equal(1f, Time.timeScale);
-        Assert.False(main.activeSelf);
+        Play.Do("click MainMenu", "wait 200");
+        Assert.Equal((Scenes.Menu, 1f), (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name, Time.timeScale));
     }
 
     // Zoom: 1.4-power curve from 5 to 8.5; pan: clamped inside the stage, centred when the view is wider; springs ease in, never overshoot.
@@ -166,9 +191,9 @@ public class FeedbackTests
                 Play.Do($"press 1 Move {-way} 0", $"press 2 Move {way} 0", "wait 1", "release 1 Move", "release 2 Move", "wait 20");
         }
         float Mid() => (Host.Fighter(1).transform.position.x + Host.Fighter(2).transform.position.x) / 2f;
-        Apart(10);
+        Apart(16);
         Assert.False(anchor.IsLocked);
-        Apart(3);
+        Apart(1);
         Assert.True(anchor.IsLocked);
         Assert.Equal(Mid(), anchor.transform.position.x, 3);
         Apart(2, -1);

@@ -95,9 +95,10 @@ public class FighterTests
         Assert.Equal(S.AttackStartup, St(1));
     }
 
-    // Input inside the dead zone does not dash, outside it snaps to full speed; a held stick waits out the cooldown.
+    // Input inside the dead zone does not dash, outside it snaps to full speed; a held stick waits out the cooldown;
+    // forward is toward the facing side, so player 2's dash at player 1 is its forward dash.
     [Fact]
-    public void Dash_DeadZoneSnapAndCooldown()
+    public void Dash_DeadZoneSnapCooldownAndFacing()
     {
         Battle();
         Play.Do("press 1 Move 0.2 0", "wait 3");
@@ -107,6 +108,9 @@ public class FighterTests
         Assert.Equal(10, Span(1, S.Dashing));
         Assert.Equal(8, Span(1, S.Idle));
         Assert.Equal(S.Dashing, St(1));
+        Play.Do("press 2 Move -1 0", "wait 1");
+        Assert.Equal((S.Dashing, -12f), (St(2), Vx(2)));
+        Assert.Equal(12, Span(2, S.Dashing));
     }
 
     // Startup 6, active 28, recovery 3; held past ChargeStartFrames it charges, fully after ChargeCompleteFrames (45).
@@ -211,6 +215,17 @@ public class FighterTests
         Play.Do("wait 2");
         Assert.Equal(S.Blocking, St(2));
         Assert.Null(Thrown);
+    }
+
+    // A thrown shield sits on its thrower's hurtbox layer, the one the other shield looks for, so two shields touching both go.
+    [Fact]
+    public void ThrownShields_TouchingBothDespawn()
+    {
+        Battle();
+        Play.Do("press 1 Block", "press 2 Block", "wait 4", "press 1 Attack", "press 2 Attack", "wait 1", "release 1 Attack", "release 2 Attack", "release 1 Block", "release 2 Block", "wait 1");
+        Assert.Equal(2, Object.FindObjectsByType<ShieldProjectileHitsript>(FindObjectsSortMode.None).Length);
+        Play.Do("touch 1 shield shield", "wait 1");
+        Assert.Empty(Object.FindObjectsByType<ShieldProjectileHitsript>(FindObjectsSortMode.None));
     }
 
     // ForceResetRound drops a queued hit, removes the thrown shield and refills the shields.

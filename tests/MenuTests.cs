@@ -226,14 +226,14 @@ public class MenuTests
         Assert.DoesNotContain("MusicSlider", Play.Look());
     }
 
-    // Issue 6: openControls must leave the controls page showing and the options page hidden.
+    // Issue 6: the Sound page's Controls button (openControls) leaves the controls page showing and the options page hidden.
     [Fact]
     public void PauseOpenControls_ShowsControlsPage_HidesOptionsPage()
     {
         Play.Boot();
         ToBattle();
         OpenPauseSoundPage();
-        Object.FindFirstObjectByType<optionsMenuControler>().openControls();
+        Play.Do("click SoundControls", "wait 1");
         Assert.NotNull(GameObject.Find("Controls Page"));
         Assert.Null(GameObject.Find("Sound Page"));
     }
@@ -262,19 +262,21 @@ public class MenuTests
         Assert.All(sources, s => Assert.Equal(0.5f, s.volume, 3));
     }
 
-    // Hovering lifts the button; leaving puts it back and snaps its text to the start, so hovers never drift.
+    // The selected main-menu button rises and shows its chibi art; moving on lowers it and snaps its text back, so selections never drift.
     [Fact]
-    public void ButtonHover_RaisesAndLowers_WithoutDrift()
+    public void MenuButtonSelection_RaisesShowsChibi_WithoutDrift()
     {
         Play.Boot();
-        var button = GameObject.Find("PlayButton").GetComponent<ButtonBehavior>();
-        var text = GameObject.Find("PlayButton Text").transform;
-        var (y, textY) = (button.transform.position.y, text.position.y);
-        button.raiseButton();
-        Assert.Equal(y + 10f, button.transform.position.y);
-        button.lowerButton();
-        button.raiseButton();
-        button.lowerButton();
-        Assert.Equal((y, textY), (button.transform.position.y, text.position.y));
+        var look = Play.Look();
+        Assert.Contains("text PlayButton Text: Play (y 5)", look);
+        Assert.Contains("image PlayButton Chibi: Play Chibi", look);
+        Play.Do("press 1 Move 1 0", "wait 1", "release 1 Move", "wait 1");
+        look = Play.Look();
+        Assert.Contains("text PlayButton Text: Play (y 0)", look);
+        Assert.Contains("text OptionsButton Text: Options (y 5)", look);
+        Assert.Contains("image OptionsButton Chibi: Options Chibi", look);
+        Assert.DoesNotContain("Play Chibi", look);
+        Play.Do("press 1 Move -1 0", "wait 1", "release 1 Move", "wait 1", "press 1 Move 1 0", "wait 1", "release 1 Move", "wait 1");
+        Assert.Equal((0f, 0f), (GameObject.Find("PlayButton").transform.position.y, GameObject.Find("PlayButton Text").transform.position.y));
     }
 }

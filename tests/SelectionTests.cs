@@ -164,7 +164,7 @@ public class SelectionTests
         Assert.Equal(Scenes.CharacterSelect, Scene);
     }
 
-    // The cursor wraps and moves one card per push past the dead zone; an open stat window follows it.
+    // The cursor wraps and moves one card per push past the dead zone; an open stat window follows it, one row per card.
     [Fact]
     public void CharacterSelect_CursorWrapsAndStatWindowFollows()
     {
@@ -172,8 +172,13 @@ public class SelectionTests
         ToCharacterSelect();
         Play.Do("press 1 Move -1 0", "wait 1", "press 1 Move -0.8 0", "wait 1", "release 1 Move", "wait 1", "press 1 Move 0.4 0", "wait 1", "release 1 Move", "wait 1");
         Assert.Contains("Schimblo P1 Highlight: P1 Cursor", Play.Look());
-        Move(1, 1);
         Play.Tap(1, "NextSong");
+        Assert.Contains("P1 Stats Name: Schimblo", Play.Look());
+        Assert.Contains("P1 Strength: Strength: glarp invulgnarp", Play.Look());
+        Move(1, -1);
+        Assert.Contains("P1 Stats Name: Enyo", Play.Look());
+        Move(1, 1);
+        Move(1, 1);
         Assert.Contains("P1 Stats Name: Alma", Play.Look());
         Move(1, 1);
         Assert.Contains("P1 Stats Name: Chuck", Play.Look());

@@ -35,6 +35,7 @@ namespace Unity.Cinemachine
         }
 
         public LensSettings Lens = LensSettings.Default;
+        public Transform Follow;
 
         public CinemachineComponentBase GetCinemachineComponent(CinemachineCore.Stage stage)
         {

@@ -1,5 +1,7 @@
-// Stands in for Unity: UIBehaviour, EventSystem (current + selection) and BaseInputModule.
+// Stands in for Unity: UIBehaviour, EventSystem (current + selection, which sends the deselect and
+// select events) and BaseInputModule.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine.EventSystems
 {
@@ -59,7 +61,22 @@ namespace UnityEngine.EventSystems
             {
                 return;
             }
+            var eventData = new BaseEventData(this);
+            foreach (EventTrigger trigger in Handlers(m_CurrentSelected))
+            {
+                trigger.OnDeselect(eventData);
+            }
             m_CurrentSelected = selected;
+            foreach (EventTrigger trigger in Handlers(selected))
+            {
+                trigger.OnSelect(eventData);
+            }
+        }
+
+        // Like Unity's ExecuteEvents, only the object's active and enabled handlers get the event.
+        private static IEnumerable<EventTrigger> Handlers(GameObject target)
+        {
+            return target == null ? new EventTrigger[0] : target.GetComponents<EventTrigger>().Where(t => t.isActiveAndEnabled);
         }
     }
 }

@@ -53,6 +53,15 @@ namespace UnityEngine
         // Stub-only: every clip PlayOneShot received, in order.
         public IReadOnlyList<AudioClip> PlayedOneShots => playedOneShots;
 
+        // Stub-only: every sound started (Play or PlayOneShot) since the host last cleared it, with
+        // its source's name and the volume it plays at.
+        public static readonly List<(string source, AudioClip clip, float volume)> Started = new List<(string, AudioClip, float)>();
+
+        static AudioSource()
+        {
+            Engine.ResetDone += () => Started.Clear();
+        }
+
         // Plays until Stop, or (not looping) until the clip's length has passed in unscaled time;
         // one-shots count too, as in Unity.
         public bool isPlaying
@@ -70,6 +79,7 @@ namespace UnityEngine
             if (current == null || !CanPlay())
                 return;
             playing = true;
+            Started.Add((name, current, volume));
             playEnd = Time.unscaledTime + Duration(current);
         }
 
@@ -78,6 +88,7 @@ namespace UnityEngine
             if (clip == null || !CanPlay())
                 return;
             playedOneShots.Add(clip);
+            Started.Add((name, clip, volume * volumeScale));
             oneShotEnd = Mathf.Max(oneShotEnd, Time.unscaledTime + Duration(clip));
         }
 
