@@ -119,7 +119,7 @@ public static class Host
         // The effects: the VFXManager's pooled hit effects and the fighters' dash trails.
         var pools = VFXManager.Instance;
         var trails = Object.FindObjectsByType<WhenDashingVFX>(FindObjectsSortMode.None).Select(w => w.vfxPrefab.name + "(Clone)").ToList();
-        foreach (var effect in Object.FindObjectsByType<SpriteRenderer>(FindObjectsSortMode.None).Where(r => (pools != null && r.transform.parent == pools.transform || trails.Contains(r.name))))
+        foreach (var effect in Object.FindObjectsByType<SpriteRenderer>(FindObjectsSortMode.None).Where(r => pools != null && r.transform.parent == pools.transform || trails.Contains(r.name)))
             output.WriteLine($"effect {effect.name.Replace("(Clone)", "")}: x {effect.transform.position.x:0.00} y {effect.transform.position.y:0.00}");
         foreach (var shield in ThrownShields())
             output.WriteLine($"shield {ThrownBy(shield)}: x {shield.transform.position.x:0.00}");

@@ -22,17 +22,11 @@ namespace UnityEngine.EventSystems
 
         public class Entry
         {
-            public EventTriggerType eventID = EventTriggerType.PointerDown;
+            public EventTriggerType eventID;
             public TriggerEvent callback = new TriggerEvent();
         }
 
-        private List<Entry> m_Delegates;
-
-        public List<Entry> triggers
-        {
-            get { return m_Delegates ??= new List<Entry>(); }
-            set { m_Delegates = value; }
-        }
+        public List<Entry> triggers { get; } = new List<Entry>();
 
         public void OnPointerDown(BaseEventData eventData) { Execute(EventTriggerType.PointerDown, eventData); }
         public void OnSelect(BaseEventData eventData) { Execute(EventTriggerType.Select, eventData); }
