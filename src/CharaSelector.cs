@@ -61,6 +61,7 @@ public class CharaSelector : MonoBehaviour
     System.Collections.IEnumerator SubscribeNextFrame() // couldnt trigger events on first frame so this created some delay
     {
         yield return null; // wait 1 frame
+        Unsubscribe(); // a second GetPlayerInput in the same frame started another wait
         if (moveAction != null)
         {
             moveAction.performed += OnMove;

@@ -29,6 +29,8 @@ public class CharacterCard : MonoBehaviour
 
     public void UpdateHighlight(bool isP1Hovering, bool isP2Hovering)
     {
+        // Only a cursor arriving on this card is a move; a refresh that leaves it as it was is not.
+        bool cursorArrived = isP1Hovering && !p1card.activeSelf || isP2Hovering && !p2card.activeSelf;
         if (p1card != null)
         {
             if (isP1Hovering) {p1card.SetActive(true);}
@@ -42,7 +44,7 @@ public class CharacterCard : MonoBehaviour
 
         // Skips the hover sound on the first call, which happens when the screen sets up, so only
         // real moves make a sound.
-        if (!firstLoad) {characterHover.Play();}
+        if (!firstLoad && cursorArrived) {characterHover.Play();}
         firstLoad = false;
     }
 

@@ -264,7 +264,7 @@ public class CharacterSelectController : MonoBehaviour
             case 3: return "Todd";
             case 4: return "Sunthia";
             case 5: return "Enyo";
-            case 6: return "Schlimbo";
+            case 6: return "Schimblo";
             default: return null;
         }
     }

@@ -113,6 +113,7 @@ public class CinemachineDamageZoomController : MonoBehaviour
     private bool hasDefaultGroupFramingRange;
     private float defaultGroupFramingSize;
     private bool hasDefaultGroupFramingSize;
+    private CinemachineGroupFraming defaultGroupFramingOwner;
     private float activeZoomReturnSize;
     private bool hasActiveZoomReturnSize;
     private float accumulatedFramingSizeBoost;
@@ -168,8 +169,8 @@ public class CinemachineDamageZoomController : MonoBehaviour
     private void Start()
     {
         RefreshCameraReferences();
-        // Group framing defaults are captured only once (see CacheGroupFramingDefaults), so later
-        // zoom offsets are always measured from this first snapshot.
+        // Group framing defaults are captured once per camera (see CacheGroupFramingDefaults), so
+        // later zoom offsets are always measured from that camera's first snapshot.
         CacheGroupFramingDefaults();
         if (overrideExistingBaseZoom)
         {
@@ -817,9 +818,12 @@ public class CinemachineDamageZoomController : MonoBehaviour
             return false;
         }
 
-        // Looks the component up again when the active camera has changed since it was cached.
+        // Looks the component up again when the active camera has changed since it was cached;
+        // the old camera's noise goes back to rest and the new one's defaults are captured.
         if (shakePerlin == null || shakePerlin.gameObject != cinemachineCamera.gameObject)
         {
+            ResetShakePerlinToDefault();
+            hasShakePerlinDefaults = false;
             shakePerlin = cinemachineCamera.GetCinemachineComponent(CinemachineCore.Stage.Noise) as CinemachineBasicMultiChannelPerlin;
             if (shakePerlin == null)
             {
@@ -1122,8 +1126,14 @@ public class CinemachineDamageZoomController : MonoBehaviour
             return;
         }
 
-        // Captured only the first time, so a value already changed by a zoom is never stored as
-        // the default.
+        // Captured only the first time for each camera, so a value already changed by a zoom is
+        // never stored as the default, and a camera switched to gets defaults of its own.
+        if (groupFraming != defaultGroupFramingOwner)
+        {
+            defaultGroupFramingOwner = groupFraming;
+            hasDefaultGroupFramingRange = hasDefaultGroupFramingSize = false;
+        }
+
         if (!hasDefaultGroupFramingRange)
         {
             defaultGroupFramingOrthoSizeRange = groupFraming.OrthoSizeRange;

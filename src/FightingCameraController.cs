@@ -331,6 +331,10 @@ public class FightingCameraController : MonoBehaviour
     private void OnDisable()
     {
         UnregisterBiasTarget();
+        // Disabling stops the hit-zoom routine, so its offset is dropped with it.
+        hitZoomOffset    = 0f;
+        hitZoomActive    = false;
+        hitZoomCoroutine = null;
     }
 
     private void OnEnable()
@@ -498,10 +502,10 @@ public class FightingCameraController : MonoBehaviour
         if (targetGroup != null && panBiasTransform != null)
             targetGroup.RemoveMember(panBiasTransform);
 
-        // DestroyImmediate is used because OnDisable can run while the scene is being torn down,
-        // when a deferred Destroy would leave the member in the group.
+        // The member is already out of the group, so a deferred Destroy is enough; the engine
+        // refuses DestroyImmediate on a child while OnDisable runs during a deactivation.
         if (panBiasTransform != null)
-            DestroyImmediate(panBiasTransform.gameObject);
+            Destroy(panBiasTransform.gameObject);
 
         panBiasTransform = null;
         biasRegistered   = false;
@@ -584,6 +588,9 @@ public class FightingCameraController : MonoBehaviour
         if (player1Transform != null && player2Transform != null)
         {
             initBounds    = ComputeViewBounds();
+            // The clamp reads the frustum width from currentOrthoSize, which is still zero at the
+            // first initialisation, so the size for these bounds is set first.
+            currentOrthoSize = ComputeDesiredOrthoSize(initBounds.y - initBounds.x);
             float clamped = ClampToStage((initBounds.x + initBounds.y) * 0.5f);
             initialCenter = clamped;
         }

@@ -21,5 +21,7 @@ public class InputReaderSO : ScriptableObject
     private void OnDisable()
     {
         Controls.Disable();
+        // OnEnable builds a new PlayerControls, so this one's asset is released.
+        Destroy(_playerControls.asset);
     }
 }

@@ -81,9 +81,9 @@ public class Monkey : MonoBehaviour {
                 if (playerOneHealth == 0) {
                     playerTwoPoints = playerTwoPoints + 1;
 
-                    // A non-empty winner means a match was just won. The reset then waits 6 s
+                    // A fifth point means the match was just won. The reset then waits 6 s
                     // instead of 2 s, so the win text stays readable.
-                    if (winner != "") {
+                    if (playerTwoPoints == 5) {
                         StartCoroutine(DelayedAction(6f));
                     }
                     else {
@@ -95,7 +95,7 @@ public class Monkey : MonoBehaviour {
                 else if (playerTwoHealth == 0) {
                     playerOnePoints = playerOnePoints + 1;
 
-                    if (winner != "") {
+                    if (playerOnePoints == 5) {
                         StartCoroutine(DelayedAction(6f));
                     }
                     else {

@@ -875,6 +875,8 @@ public class PlayerStateMachine : MonoBehaviour, IDamageable
         controller.SetAnimatorSpeed(1);
         controller.SetVelocityX(0, 0);
         controller.SetPlayerShield();
+        // A swing or charge cut off by the round end leaves no charge behind.
+        ResetAttackState();
         if (controller.burnoutVisual != null)
         {
             controller.burnoutVisual.SetActive(false);

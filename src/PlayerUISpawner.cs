@@ -107,7 +107,7 @@ public class PlayerUISpawner : MonoBehaviour
         else if (characterID == 7)
         {
             icon = schimbloIcon;
-            characterName = "Schlimbo";
+            characterName = "Schimblo";
         }
         else
         {

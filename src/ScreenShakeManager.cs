@@ -26,6 +26,8 @@ public class ScreenShakeManager : MonoBehaviour
     CinemachineImpulseSource impulseSource;
     private void Awake()
     {
+        // A manager placed in the scene is the instance, so its configured impulse source is used.
+        _Instance = this;
         // Caches the impulse source that RequireComponent puts on this object.
         TryGetComponent(out impulseSource);
     }

@@ -223,25 +223,25 @@ public class StageSelectController : MonoBehaviour
             rightPreviewImage.sprite = hoverIndex == stagePreviews.Length - 1 ? stagePreviews[0] : stagePreviews[hoverIndex + 1];
         }
         // A wrap from the last stage to 0 counts as moving right and from 0 to the last as moving
-        // left, even though the index comparison says the opposite. The wrap test uses
-        // stageDisplayNames length rather than the active count.
-        if (!(previousSelected == 0 && hoverIndex == stageDisplayNames.Length - 1) && ((previousSelected == stageDisplayNames.Length - 1 && hoverIndex == 0) || previousSelected < hoverIndex))
+        // left, even though the index comparison says the opposite.
+        if (!(previousSelected == 0 && hoverIndex == ActiveStageCount - 1) && ((previousSelected == ActiveStageCount - 1 && hoverIndex == 0) || previousSelected < hoverIndex))
         {
             arrows[0].GetComponent<Image>().material = arrowNeutral;
             arrows[1].GetComponent<Image>().material = arrowHighlight;
         }
-        else if ((previousSelected == 0 && hoverIndex == stageDisplayNames.Length - 1) || previousSelected > hoverIndex)
+        else if ((previousSelected == 0 && hoverIndex == ActiveStageCount - 1) || previousSelected > hoverIndex)
         {
             arrows[1].GetComponent<Image>().material = arrowNeutral;
             arrows[0].GetComponent<Image>().material = arrowHighlight;
         }
-        // Arrow highlight lasts about 0.2 seconds before Update resets both arrows to neutral.
+        // Arrow highlight lasts about 0.2 seconds before Update resets both arrows to neutral;
+        // a confirmed stage keeps the highlight SelectStage gives it.
         timer = 0.2f;
     }
 
     private void Update()
     {
-        if (timer < 0)
+        if (timer < 0 && !hasSelected)
         {
             arrows[0].GetComponent<Image>().material = arrowNeutral;
             arrows[1].GetComponent<Image>().material = arrowNeutral;
@@ -311,8 +311,8 @@ public class StageSelectController : MonoBehaviour
         {
             // The serialized transition takes priority over a LoadScene on the loadCharSelect
             // object.
-            LoadScene charSelectLoader = charSelectTransition
-                ?? loadCharSelect.GetComponent<LoadScene>();
+            LoadScene charSelectLoader = charSelectTransition != null
+                ? charSelectTransition : loadCharSelect.GetComponent<LoadScene>();
 
             if (charSelectLoader != null)
             {
@@ -334,12 +334,13 @@ public class StageSelectController : MonoBehaviour
     }
 
     /// <summary>
-    /// Ignored once a stage is confirmed, so the screen cannot both go back and load character
-    /// select.
+    /// Ignored once a stage is confirmed or back was pressed, so the screen cannot both go back and
+    /// load character select, nor go back twice.
     /// </summary>
     public void GoBack()
     {
         if (hasSelected) return;
+        hasSelected = true;
 
         backButton.GetComponent<Image>().sprite = backButtonHighlight;
         backSFX.Play();

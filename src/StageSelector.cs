@@ -56,6 +56,9 @@ public class StageSelector : MonoBehaviour
     {
         yield return null;
 
+        // A second GetPlayerInput in the same frame started another wait; only one set of
+        // handlers may stay.
+        Unsubscribe();
         if (confirmAction != null)
             confirmAction.performed += OnConfirm;
 

@@ -26,6 +26,7 @@ public class voiceLinePLayer : MonoBehaviour
     [SerializeField] AudioClip[] roundLose;
     [SerializeField] AudioClip[] matchLose;
     [SerializeField] float volumeScale = 1.0f;
+    float volume = 1.0f;
     AudioClip[] current_pool;
     float line_delay;
     private RoundManager roundManager;
@@ -67,6 +68,8 @@ public class voiceLinePLayer : MonoBehaviour
     public void setVolume(float volume)
     {
         source.volume = volume;
+        // Kept for every later line, on top of the volume settings and volumeScale.
+        this.volume = volume;
     }
     public void quicksend(lineType line){
         // The short delay lets the sender's line start first; the reply is then usually dropped by
@@ -198,7 +201,7 @@ public class voiceLinePLayer : MonoBehaviour
             line_delay = clip.length + line_padding;
             source.Stop();
             source.clip = clip;
-            source.volume = volumeScale * (newSoundManager.Instance != null ? newSoundManager.Instance.voiceVolume * newSoundManager.Instance.masterVolume : 1f);
+            source.volume = volume * volumeScale * (newSoundManager.Instance != null ? newSoundManager.Instance.voiceVolume * newSoundManager.Instance.masterVolume : 1f);
             source.Play();
             // Set only when a clip actually plays, so a dropped or empty request never blocks
             // others.

@@ -21,7 +21,7 @@ public class FeedbackTests
 
     static void Swing() => Play.Do("press 1 Attack", "wait 1", "release 1 Attack", "wait 6", "touch 1 hitbox");
 
-    // A dash and a hit: edge-triggered sounds, the hit voice line at the voice volume, the fight call, self-clearing dash effects, the shadow.
+    // A dash and a hit: edge-triggered sounds, the hit voice line at the voice volume times the fighter's own, the fight call, self-clearing dash effects, the shadow.
     [Fact]
     public void Feedback_DashAndHit_PlaySoundsLinesAndEffects()
     {
@@ -40,15 +40,16 @@ public class FeedbackTests
         var shadow = p1.Find("[CharacterShadow]");
         Assert.Equal((p1.position.x, p1.position.y - 0.05f), (shadow.position.x, shadow.position.y));
         newSoundManager.Instance.setVoiceVolume(0.5f);
+        Host.Fighter(2).GetComponentInChildren<voiceLinePLayer>().setVolume(0.5f);
         Swing();
         Play.Do("wait 12");
-        Assert.Matches(@"sound Voice Source: Chuck Hit \d volume 0.5\n", Play.Look());
+        Assert.Matches(@"sound Voice Source: Chuck Hit \d volume 0.25\n", Play.Look());
         var sounds = GameObject.Find("Sound Manager").GetComponentsInChildren<AudioSource>().SelectMany(s => s.PlayedOneShots).Select(c => c.name).ToList();
         Assert.Equal(new[] { "Dash Whoosh", "Swing", "Hitstun" }, sounds.Where(new[] { "Dash Whoosh", "Dash Swing", "Swing", "Hitstun" }.Contains));
         Assert.StartsWith("Chuck Hit", Host.Fighter(2).transform.Find("Voice Source").GetComponent<AudioSource>().clip.name);
     }
 
-    // Issue 5: the pan follows the fighters; a blocked and a landed hit each zoom the camera in and it recovers.
+    // Issue 5: the pan follows the fighters; a blocked and a landed hit each zoom the camera in and it recovers; the scene's shake manager takes the impulse.
     [Fact]
     public void Camera_FollowsFightersAndZoomsOnBlockAndHit()
     {
@@ -67,7 +68,7 @@ public class FeedbackTests
             Swing();
             Play.Do("wait 4");
             Assert.True(Cam.orthographicSize < size - 0.4f);
-            Assert.Equal(hits, ScreenShakeManager.Instance.GetComponent<CinemachineImpulseSource>().ImpulseCount);
+            Assert.Equal(hits, Object.FindObjectsByType<ScreenShakeManager>(FindObjectsSortMode.None).Single().GetComponent<CinemachineImpulseSource>().ImpulseCount);
             Play.Do("wait 70");
             Assert.True(Cam.orthographicSize >= size - 0.01f);
         }
@@ -152,7 +153,8 @@ public class FeedbackTests
         Assert.Equal(pans[60], pans[90], 3);
     }
 
-    // Hits stack the framing boost by 0.18 to 0.7, blocks by 0.1 to 0.4, decaying after; the forwarded hit zoom caps at 1.1.
+    // Hits stack the framing boost by 0.18 to 0.7, blocks by 0.1 to 0.4, decaying after; the forwarded hit zoom caps at 1.1;
+    // a camera switched to keeps its own framing.
     [Fact]
     public void DamageZoom_StacksBoostUpToCapThenDecays()
     {
@@ -177,6 +179,16 @@ public class FeedbackTests
         Play.Do("wait 80");
         Assert.Equal((0.8f, size), (framing.FramingSize, Cam.orthographicSize));
         Assert.Equal(new[] { 0.1f, 0.2f, 0.3f, 0.4f, 0.4f }, Stack(() => zoom.TriggerBlockZoom(-1, victim)));
+        Play.Do("wait 80");
+        var second = new GameObject("Second Camera");
+        second.AddComponent<CinemachineCamera>();
+        framing = second.AddComponent<CinemachineGroupFraming>();
+        framing.FramingSize = 0.5f;
+        zoom.TriggerDamageZoom(-1, victim);
+        Play.Do("wait 6");
+        Assert.Equal(0.68f, framing.FramingSize, 3);
+        Play.Do("wait 80");
+        Assert.Equal(0.5f, framing.FramingSize);
     }
 
     // The anchor keeps to the fighters' midpoint and locks only while they are wider apart than the usable view.

@@ -151,10 +151,7 @@ public class FighterTests
         Play.Do("touch 2 hitbox", "wait 1");
         Assert.Equal(1, F(1).GetPlayerShield());
         Play.Do("wait 30", "press 2 Attack", "wait 70", "release 2 Attack", "wait 1");
-        var sw = F(2).transform.Find("Hitbox").GetComponent<PlayerHitbox>();
-        System.Console.WriteLine($"DBG {St(1)} {St(2)} {Sm(2).AttackFullyCharged} {Sm(2).IsCharging} {F(1).GetPlayerShield()} {typeof(PlayerHitbox).GetField("hitboxType", System.Reflection.BindingFlags.NonPublic|System.Reflection.BindingFlags.Instance).GetValue(sw)}");
         Play.Do("touch 2 hitbox", "wait 1");
-        System.Console.WriteLine($"DBG {St(1)} {St(2)} {Sm(2).AttackFullyCharged} {Sm(2).IsCharging} {F(1).GetPlayerShield()}");
         Assert.Equal(S.Hitstun, St(1));
     }
 
@@ -228,7 +225,7 @@ public class FighterTests
         Assert.Empty(Object.FindObjectsByType<ShieldProjectileHitsript>(FindObjectsSortMode.None));
     }
 
-    // ForceResetRound drops a queued hit, removes the thrown shield and refills the shields.
+    // ForceResetRound drops a queued hit, removes the thrown shield, refills the shields and drops a full charge.
     [Fact]
     public void ForceResetRound_ClearsTheFight()
     {
@@ -241,5 +238,9 @@ public class FighterTests
         Assert.Equal((S.Idle, 3), (St(1), F(1).GetPlayerShield()));
         Assert.Null(Thrown);
         Assert.False(Sm(1).IsShieldThrown);
+        Play.Do("wait 40", "press 1 Attack", "wait 70");
+        Assert.True(Sm(1).AttackFullyCharged);
+        Sm(1).ForceResetRound();
+        Assert.False(Sm(1).AttackFullyCharged || Sm(1).IsCharging);
     }
 }

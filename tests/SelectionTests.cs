@@ -213,15 +213,15 @@ public class SelectionTests
         Assert.Equal((Scenes.StageSelect, steps - 1), (Scene, Steps));
     }
 
-    // The tracker steps forward on the menu's load and back on stage select's back; LoadStageSelect follows the chosen stage.
+    // The tracker steps forward on the menu's load and back once on stage select's back, however often it is pressed;
+    // LoadStageSelect follows the chosen stage.
     [Fact]
     public void SceneTracker_StepsAndLoadStageSelectUsesChosenStage()
     {
         Play.Boot();
         ToStageSelect();
         Assert.Equal(1, Steps);
-        Play.Tap(1, "Cancel");
-        Play.Do("wait 30");
+        Play.Do("press 1 Cancel", "press 2 Cancel", "wait 1", "release 1 Cancel", "release 2 Cancel", "wait 31");
         Assert.Equal((Scenes.Menu, 0), (Scene, Steps));
         ToCharacterSelect();
         int steps = Steps;
