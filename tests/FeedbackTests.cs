@@ -49,7 +49,7 @@ public class FeedbackTests
         Assert.StartsWith("Chuck Hit", Host.Fighter(2).transform.Find("Voice Source").GetComponent<AudioSource>().clip.name);
     }
 
-    // Issue 5: the pan follows the fighters; a blocked and a landed hit each zoom the camera in and it recovers; the scene's shake manager takes the impulse.
+    // The pan follows the fighters; a blocked and a landed hit each zoom the camera in and it recovers; the scene's shake manager takes the impulse.
     [Fact]
     public void Camera_FollowsFightersAndZoomsOnBlockAndHit()
     {

@@ -30,7 +30,7 @@ public class FighterTests
 
     static void Throw(int p) => Play.Do($"press {p} Block", "wait 4", $"press {p} Attack", "wait 1", $"release {p} Attack", $"release {p} Block", "wait 1");
 
-    // Job 9: after the countdown a fighter dashes in and swings.
+    // After the countdown a fighter dashes in and swings.
     [Fact]
     public void Battle_FighterDashesThenSwings()
     {
@@ -45,7 +45,7 @@ public class FighterTests
         Assert.Equal(S.AttackActive, St(1));
     }
 
-    // Job 10: a landed swing stuns the defender, pushes the attacker back and shows the hit effects.
+    // A landed swing stuns the defender, pushes the attacker back and shows the hit effects.
     [Fact]
     public void Hit_StunsDefenderRecoilsAttackerAndShowsEffects()
     {
@@ -61,7 +61,7 @@ public class FighterTests
         Assert.DoesNotContain("Block Held VFX(Clone)", shown);
     }
 
-    // Job 11: a shield thrown from a guard flies on, stops on an open fighter and staggers it.
+    // A shield thrown from a guard flies on, stops on an open fighter and staggers it.
     [Fact]
     public void ShieldThrow_FliesAndStaggersOpenFighter()
     {

@@ -226,7 +226,7 @@ public class MenuTests
         Assert.DoesNotContain("MusicSlider", Play.Look());
     }
 
-    // Issue 6: the Sound page's Controls button (openControls) leaves the controls page showing and the options page hidden.
+    // The Sound page's Controls button (openControls) leaves the controls page showing and the options page hidden.
     [Fact]
     public void PauseOpenControls_ShowsControlsPage_HidesOptionsPage()
     {
