@@ -35,12 +35,12 @@ public class ExitWinScreen : MonoBehaviour
             cancelAction = map.FindAction("Cancel");
             
             // Subscribes this player's actions before the next pass overwrites the fields.
-            SubscribeNextFrame();
+            Subscribe();
             
         }
     }
     
-    private void SubscribeNextFrame()
+    private void Subscribe()
     {
         
         if (confirmAction != null)

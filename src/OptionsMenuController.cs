@@ -133,22 +133,22 @@ public class OptionsMenuController : MonoBehaviour
         Vector2 stickVal = _moveAction.ReadValue<Vector2>();
         // Snaps the stick's X axis to -1, 0 or 1 with a 0.5 dead zone, so small drift never counts
         // as a move.
-        float squared = 0f;
-        if      (stickVal.x >  0.5f) squared =  1f;
-        else if (stickVal.x < -0.5f) squared = -1f;
+        float snappedX = 0f;
+        if      (stickVal.x >  0.5f) snappedX =  1f;
+        else if (stickVal.x < -0.5f) snappedX = -1f;
 
-        if (squared != 0f)
+        if (snappedX != 0f)
         {
             // Compares against the last snapped direction, so releasing and re-pushing, or
             // flipping left to right, fires a move at once instead of waiting out the hold delay.
-            bool directionChanged = !Mathf.Approximately(squared, _lastXDir);
-            _lastXDir = squared;
+            bool directionChanged = !Mathf.Approximately(snappedX, _lastXDir);
+            _lastXDir = snappedX;
 
             if (directionChanged)
             {
                 _holdTimer  = 0f;
                 _holdFiring = false;
-                ExecuteMove(squared);
+                ExecuteMove(snappedX);
             }
             else
             {
@@ -161,7 +161,7 @@ public class OptionsMenuController : MonoBehaviour
                 {
                     _holdTimer  = 0f;
                     _holdFiring = true;
-                    ExecuteMove(squared);
+                    ExecuteMove(snappedX);
                 }
             }
         }

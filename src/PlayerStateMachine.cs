@@ -302,8 +302,8 @@ public class PlayerStateMachine : MonoBehaviour, IDamageable
                 // (-1). The same rule is used for every facing check in this class.
                 float facing = transform.eulerAngles.y == 0 ? 1f : -1f;
                 // A speed of zero or less in stats falls back to 15.
-                int s = stats.ShieldProjectileSpeed > 0 ? stats.ShieldProjectileSpeed : 15;
-                int vel = s * (int)facing;
+                int speed = stats.ShieldProjectileSpeed > 0 ? stats.ShieldProjectileSpeed : 15;
+                int vel = speed * (int)facing;
                 // The throw spends one shield charge; the projectile reference blocks new blocks
                 // until it despawns.
                 activeShieldProjectile = controller.shieldSpawner.Shoot(vel, PlayerID, stats, this);
@@ -510,9 +510,9 @@ public class PlayerStateMachine : MonoBehaviour, IDamageable
         hitlagTicksRemaining = hitboxData.HitlagFrames;
         ApplyHitstop(hitboxData.HitlagFrames);
 
-        float ratio = hitboxData.KnockbackAmount * 0.5f;
+        float recoil = hitboxData.KnockbackAmount * 0.5f;
         float side = transform.eulerAngles.y == 0 ? 1f : -1f;
-        float knockback = -ratio * side;
+        float knockback = -recoil * side;
         controller.SetVelocityX(knockback, 0);
     }
 

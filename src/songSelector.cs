@@ -76,9 +76,9 @@ public class songSelector : MonoBehaviour
             e.clip = songClips[i];
             // Legacy songNames is offset by one (entry 0 was the old "Random" label), so clip i
             // takes name i + 1; otherwise the clip name, then "Track n".
-            string n = (songNames != null && i + 1 < songNames.Length) ? songNames[i + 1] : (songClips[i] != null ? songClips[i].name : "Track " + (i + 1));
-            e.displayName = n;
-            e.trackTitle = n;
+            string trackName = (songNames != null && i + 1 < songNames.Length) ? songNames[i + 1] : (songClips[i] != null ? songClips[i].name : "Track " + (i + 1));
+            e.displayName = trackName;
+            e.trackTitle = trackName;
             e.artistName = string.Empty;
             // The first mainThemeCount legacy clips (default 2) are flagged as main themes.
             e.isDradeVexKOTheme = i < mainThemeCount;

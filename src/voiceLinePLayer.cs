@@ -84,13 +84,13 @@ public class voiceLinePLayer : MonoBehaviour
         {
             // Takes the last other instance found; with more than two speakers the receiver
             // depends on search order.
-            var output = FindObjectsByType<voiceLinePLayer>(FindObjectsSortMode.None);
-            foreach (var aa in output)
+            var speakers = FindObjectsByType<voiceLinePLayer>(FindObjectsSortMode.None);
+            foreach (var speaker in speakers)
             {
-                print(aa.gameObject.name);
-               if (aa != this)
+                print(speaker.gameObject.name);
+               if (speaker != this)
                 {
-                    receiver = aa;
+                    receiver = speaker;
                 }
                
             }
