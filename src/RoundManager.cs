@@ -368,9 +368,9 @@ public class RoundManager : MonoBehaviour
 
             // P1 is checked first. Both players cannot reach five in the same round, because a
             // double KO caps each score at 4.
-            if (playerOnePoints >= 5 || playerTwoPoints >= 5)
+            if (playerOnePoints >= POINTS_TO_WIN || playerTwoPoints >= POINTS_TO_WIN)
             {
-                if (playerOnePoints >= 5)
+                if (playerOnePoints >= POINTS_TO_WIN)
                 {
                     // Stores the winning character ID together with the player number.
                     WinnerSo.SetWinner(getPlayerCharacters.GetPlayer1Character(), 1);
