@@ -591,8 +591,7 @@ public class FightingCameraController : MonoBehaviour
             // The clamp reads the frustum width from currentOrthoSize, which is still zero at the
             // first initialisation, so the size for these bounds is set first.
             currentOrthoSize = ComputeDesiredOrthoSize(initBounds.y - initBounds.x);
-            float clamped = ClampToStage((initBounds.x + initBounds.y) * 0.5f);
-            initialCenter = clamped;
+            initialCenter = ClampToStage((initBounds.x + initBounds.y) * 0.5f);
         }
         else
         {
@@ -749,10 +748,8 @@ public class FightingCameraController : MonoBehaviour
         if (delta > zoomHysteresisThreshold)
             committedTargetOrthoSize = desired;
 
-        float targetClamped = committedTargetOrthoSize;
-
         CritDampedSpringF(ref currentOrthoSize, ref orthoSizeVelocity,
-            targetClamped, zoomSmoothTime, float.MaxValue, dt);
+            committedTargetOrthoSize, zoomSmoothTime, float.MaxValue, dt);
 
         // The hard clamp keeps the base size inside the configured range even if the spring is
         // mid-flight; hit offset is added later and may take the effective size below

@@ -103,9 +103,8 @@ public class GetPlayerCharacters : MonoBehaviour
             SceneManager.GetActiveScene());
 
         PlayerSpawner.SetupPlayer(p);
-        PlayerUISpawner PUI = gameObject.GetComponent<PlayerUISpawner>();
         // playersProcessed doubles as the player number, 1 or 2, for the icon slot.
-        PUI.SetCharacterIcons(characterID,playersProcessed);
+        gameObject.GetComponent<PlayerUISpawner>().SetCharacterIcons(characterID,playersProcessed);
 
     }
     public int GetPlayer1Character()

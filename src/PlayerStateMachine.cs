@@ -414,21 +414,18 @@ public class PlayerStateMachine : MonoBehaviour, IDamageable
         }
         else if (activeHitbox.Type == HitboxType.ShieldThrow)
         {
-            float KnockbackRatio = 1f;
-            float _side = transform.eulerAngles.y == 0 ? 1f : -1f;
+            float side = transform.eulerAngles.y == 0 ? 1f : -1f;
             
             if (isGuarding && hasShield)
             {
-                KnockbackRatio = 1f;
-                pendingShieldPushbackVelocity = -((activeHitbox.KnockbackAmount) * KnockbackRatio) * _side;
+                pendingShieldPushbackVelocity = -activeHitbox.KnockbackAmount * side;
                 shieldStunDurationFrames = activeHitbox.ShieldStunFrames;
                 vfxToSpawn = VFXType.BlockHeld;
                 ChangeState(PlayerState.ShieldStun);
             }
             else
             {
-                KnockbackRatio = 1f;
-                pendingShieldThrowVelocity = -((activeHitbox.KnockbackAmount) * KnockbackRatio) * _side;
+                pendingShieldThrowVelocity = -activeHitbox.KnockbackAmount * side;
                 recieveShieldThrowFrames = activeHitbox.ShieldStunFrames;
                 vfxToSpawn = VFXType.BlockBroken;
                 ChangeState(PlayerState.ReceivePushBlock);
@@ -567,11 +564,9 @@ public class PlayerStateMachine : MonoBehaviour, IDamageable
     {
         controller.SetVelocityX(0, stats.HorizontalDeceleration);
 
-        int totalStartupFrames = atkStartupFrames;
-
         // Nothing happens until the startup frames are over; then block beats charge, and charge
         // needs the button still held at ChargeStartFrames.
-        if (TicksInState >= totalStartupFrames)
+        if (TicksInState >= atkStartupFrames)
         {
             if (input.BlockHeld)
             {

@@ -50,16 +50,14 @@ public class voiceLinePLayer : MonoBehaviour
         try
         { 
         AudioClip chosen = pool[Random.Range(0, pool.Length)];
-        AudioClip[] output = new AudioClip[]{chosen};
         line_delay = chosen.length + line_padding;
-        return output;
+        return new AudioClip[]{chosen};
         }
         catch
         {
             print("missing voicelines");
-            AudioClip[] fallback = new AudioClip[1];
             line_delay = 0;
-            return fallback;
+            return new AudioClip[1];
         }
         
 
